@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace TrimTextToURL.Trim.Domain
+{
+    public class TrimWithUs
+    {
+        public static string outUrl = "";
+        public static string trimWithUs(string inUrl)
+        {
+
+            int rr = inUrl.IndexOf(" ");
+            if (inUrl.Contains(" "))
+            {
+
+                int strlenth = inUrl.Length;
+                int rem = strlenth - rr;
+
+
+                outUrl = inUrl.Remove(rr, rem);
+            }
+            else
+            {
+                outUrl = inUrl;
+
+            }
+
+            return outUrl;
+        }
+    }
+}

@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TrimTextToURL.Trim.TrimFromHttp;
+using TrimTextToURL.Trim.TrimFromWww;
+
+namespace TrimTextToURL
+{
+    public class TrimText
+    {
+        public static string toOut;
+
+        public static string trim(string inText)
+        {
+            toOut = "";
+
+            if (inText.Contains("www."))
+            {
+                if (inText.Contains("http://www.")|| inText.Contains("https://www."))
+                {
+
+
+                }
+                else
+                {
+                    var firstWordIndex = inText.IndexOf("www.");
+                    String str1 = inText.Remove(0, firstWordIndex);
+                    toOut = Trim.TrimFromWww.TrimFromWww.trimFromWww(str1);
+                    return toOut;
+
+                }
+
+                
+            }
+            
+            if (inText.Contains("http://"))
+            {
+                var firstWordIndex = inText.IndexOf("http://");
+                String str1 = inText.Remove(0, firstWordIndex);
+                toOut = Trim.TrimFromHttps.TrimFromHttp.trimFromHttp(str1);
+                return toOut;
+
+            }
+            else if (inText.Contains("https://"))
+            {
+                var firstWordIndex = inText.IndexOf("https://");
+                String str1 = inText.Remove(0, firstWordIndex);
+                toOut =  Trim.TrimFromHttp.TrimFromHttps.trimWithHtpps(str1);
+                return toOut;
+
+
+            }
+            else
+            {
+
+                return toOut;
+
+            }
+        }
+    }
+}

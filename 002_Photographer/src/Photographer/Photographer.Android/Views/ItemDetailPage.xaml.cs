@@ -1,0 +1,39 @@
+using System;
+using System.Linq;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Photographer.Models;
+using Plugin.Messaging;
+
+namespace Photographer.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ItemDetailPage : ContentPage
+    {
+        int Code;
+        public ItemDetailPage(int Id)
+        {
+            Code = Id;
+
+            InitializeComponent();
+            Init();
+        }
+        public void Init()
+        {
+            try
+            {
+                StolenList o = new StolenList();
+                o = App.GetStolenList.Single(e => e.Id == Code);
+                lblName.Text = o.Name;
+                lblDescription.Text = o.Description;
+                lblSrNo.Text = o.SrNo;
+                lblProductNo.Text = o.ProductNo;
+            }
+            catch (Exception)
+            {
+                Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+            }
+        }
+    }
+}

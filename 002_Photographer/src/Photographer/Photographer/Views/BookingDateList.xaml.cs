@@ -1,0 +1,218 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Photographer.CustomControl;
+using Photographer.Models;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Photographer.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class BookingDateList : ContentPage
+    {
+        public string Date1;
+        public string value1;
+        public DateTime date1;
+        List<BookingList> lstBooking;
+        public BookingDateList()
+        {
+            InitializeComponent();
+            Init();
+        }
+        public void Init()
+        {
+            try
+            {
+                dynamic mInputJson = new JObject();
+                mInputJson["srvcID"] = "F200"; // CONSTANT
+                mInputJson["eventID"] = "GET_BOOKINGDATE";
+                mInputJson["mid"] = App.Amid;
+                CallService("GetBookingDate", mInputJson);
+            }
+            catch (Exception ex)
+            {
+
+            }
+        }
+        public async Task CallService(string CallingPageId, JObject job)
+        {
+            if (!App.CheckConnection())
+            {
+                Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+                return;
+            }
+            try
+            {
+                dynamic input = job;
+                var mInputString = JsonConvert.SerializeObject(input);
+                HttpContent mHttpContentInput = new System.Net.Http.StringContent(mInputString, Encoding.UTF8, "text/json");
+                // Create a new client.
+                HttpClient mClient = new HttpClient();
+                mClient.BaseAddress = new Uri(App.RestUrl);
+
+                String urlString = String.Format(App.RestUrl);
+
+                var mResult = await mClient.PostAsync(urlString, mHttpContentInput);
+                var responseString = mResult.Content.ReadAsStringAsync().Result;
+                OnDataReceived(CallingPageId, responseString);
+
+            }
+            catch (Exception ex)
+            {
+
+            }
+        }
+        // The responses are sent back to this function in would be a JSON string. Cast them into a JObject.
+        public async void OnDataReceived(string CallingPageId, object oj)
+        {
+            try
+            {
+                JObject job = JObject.Parse(oj.ToString());
+                if (CallingPageId == "GetBookingDate")
+                {
+
+                    if (job["r_code"].ToString() == "100")
+                    {
+                        lstBooking = new List<BookingList>();
+                        var r_data = JObject.Parse(job["r_data"].ToString())["result"][0].ToArray();
+
+                        int count = r_data.Count();
+                        for (int i = 0; i < count; i++)
+                        {
+                            var s_curJobDetails = r_data[i].ToArray();
+                            lstBooking.Add(new BookingList
+                            {
+                                Time = DateTime.Parse(s_curJobDetails[0].ToString()),
+                                BookingDate = s_curJobDetails[1].ToString(),
+                                Name = s_curJobDetails[2].ToString(),
+                                Address = s_curJobDetails[3].ToString(),
+                                ShiftDescription = s_curJobDetails[4].ToString(),
+                                Shift = s_curJobDetails[5].ToString(),
+                                Description = s_curJobDetails[6].ToString(),
+                                Id = s_curJobDetails[7].ToString(),
+                                Category = s_curJobDetails[8].ToString(),
+                                CategoryId = Convert.ToInt32(s_curJobDetails[9].ToString()),
+                                Qty = Convert.ToInt32(s_curJobDetails[10].ToString())
+
+                            });
+                        }
+                        lstBookingDateList.ItemsSource = lstBooking;
+                        stNoData.IsVisible = false;
+                        lstBookingDateList.IsVisible = true;
+
+
+                    }
+                    else
+                    {
+                        lstBookingDateList.ItemsSource = null;
+                        stNoData.IsVisible = true;
+                        lstBookingDateList.IsVisible = false;
+                        lblNoData.Text = "No Booking Found !!!";
+                    }
+
+                }
+                if (CallingPageId == "ClearBookingDate")
+                {
+                    if (job["r_code"].ToString() == "101")
+                    {
+                        await DisplayAlert("Alert", job["r_data"].ToString(), "Ok");
+                    }
+                    else if (job["r_code"].ToString() == "100")
+                    {
+                        await DisplayAlert("Alert", "Booking Deleted Successfully !!!", "OK");
+                        Init();
+                    }
+                    else
+                        await DisplayAlert("Alert", job["r_data"].ToString(), "Ok");
+
+                }
+
+                if (CallingPageId == "PerticularRemoveBookingDate")
+                {
+                    if (job["r_code"].ToString() == "101")
+                    {
+                        await DisplayAlert("Alert", job["r_data"].ToString(), "Ok");
+                    }
+                    else if (job["r_code"].ToString() == "100")
+                    {
+                        await DisplayAlert("Alert", "Booking Deleted Successfully !!!", "OK");
+                        Init();
+                    }
+                    else
+                        await DisplayAlert("Alert", job["r_data"].ToString(), "Ok");
+
+                }
+            }
+            catch (Exception ex)
+            {
+                Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+            }
+        }
+
+        private async void lstBookingDateList_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            try
+            {
+                var Option = await DisplayActionSheet("Choose Options", "Cancel", "", new string[] { "Remove", "Show Details" });
+                if (Option == "Remove")
+                {
+                    var ans = await DisplayAlert("Alert", "Are you sure you want to  remove?", "Yes", "No");
+                    if (ans == true)
+                    {
+                        var a = e.Item as BookingList;
+
+                        dynamic mInputJson = new JObject();
+                        mInputJson["srvcID"] = "F100"; // CONSTANT
+                        mInputJson["eventID"] = "PERTICULAREMOVE_BOOKINGDATE";
+                        mInputJson["booking_id"] = a.Id;
+                        CallService("PerticularRemoveBookingDate", mInputJson);
+                    }
+
+                }
+                else if (Option == "Show Details")
+                {
+                    var a = e.Item as BookingList;
+                    BookingList BookingDate = new BookingList();
+                    BookingDate = lstBooking.Single(w => w.Id == a.Id);
+                    await Navigation.PushAsync(new BookingPage(BookingDate));
+                }
+            }
+            catch(Exception ex)
+            {
+                Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+            }
+        }
+
+        private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new MyDiary("2"));
+        }
+
+        private async void tbiClearAll_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                var ans = await DisplayAlert("Alert", "Are you sure you want to  clear all?", "Yes", "No");
+                if (ans == true)
+                {
+                    dynamic mInputJson = new JObject();
+                    mInputJson["srvcID"] = "F100"; // CONSTANT
+                    mInputJson["eventID"] = "CLEAR_BOOKINGDATE";
+                    mInputJson["mid"] = App.Amid;
+                    CallService("ClearBookingDate", mInputJson);
+                }
+            }
+            catch(Exception ex)
+            {
+                Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+            }
+        }
+
+    }
+}

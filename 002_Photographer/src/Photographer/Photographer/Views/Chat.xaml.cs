@@ -1,0 +1,408 @@
+using Android.Widget;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Photographer.Models;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using TrimTextToURL;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Photographer.Views
+{
+    
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Chat : ContentPage
+    {
+        public string check_id;
+        const int _SAMPLE_ID = 1;
+        private int _secondsToDelivery;
+
+        List<ChatList> fcl;
+        public string username;
+        public Chat(string name)
+        {
+
+            try
+            {
+                fcl = new List<ChatList>();
+                InitStatus();
+
+                username = name;
+                InitializeComponent();
+                Process.IsRunning = true;
+                Process.IsVisible = true;
+                lblUsername.Text = "Chat To - " + username;
+                GetChats();
+                Init();
+
+            }
+            catch
+            {
+            }
+        }
+
+
+        public void OnToolbarItemClicked(object sender, EventArgs args)
+        {
+            dynamic job = new JObject();
+            job["srvcID"] = "F100";
+            job["eventID"] = "UPDATE_CLEARCHAT";
+            job["mid"] = App.Amid;
+            job["to_from_id"] = App.Umid;
+            CallService("UPDATE_CLEARCHAT", job);
+            lstMsg.ItemsSource = "";
+        }
+        public void InitStatus()
+        {
+            try
+            {
+                dynamic job = new JObject();
+                job["srvcID"] = "F100";
+                job["eventID"] = "UPDATE_CHATONLINESTATUS";
+                job["mid"] = App.Amid;
+                job["to_from_id"] = App.Umid;
+                CallService("UPDATE_CHATSTA", job);
+            }
+            catch (Exception ex)
+            {
+                Toast.MakeText(Android.App.Application.Context, "system is offline", ToastLength.Long).Show();
+            }
+        }
+
+
+        public void Init()
+        {
+            try
+            {
+                System.Threading.Tasks.Task.Run(() =>
+                {
+
+                    Device.StartTimer(TimeSpan.FromSeconds(3), () =>
+                    {
+
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            GetChatUnRead();
+                        });
+                        
+                        return true;
+
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Toast.MakeText(Android.App.Application.Context, "system is offline", ToastLength.Long).Show();
+            }
+        }
+        protected override bool OnBackButtonPressed()
+        {
+            base.OnBackButtonPressed();
+            Navigation.PopAsync();
+            return true;
+        }
+        public void goToBrowser(object sender, EventArgs e)
+        {
+            string check = TrimText.trim(((ChatList)lstMsg.SelectedItem).Message);
+            if (check.Contains("http://") || check.Contains("https://"))
+            {
+                Device.OpenUri(new Uri((check)));
+                 
+            }
+        }
+        public void GetChats()
+        {
+            try
+            {
+                dynamic job = new JObject();
+                job["srvcID"] = "F200";
+                job["eventID"] = "GET_CHATMSG";
+                job["mid"] = App.Amid;
+                job["to_from_id"] = App.Umid;
+                CallService("GetChatMsg", job);
+            }
+            catch (Exception ex)
+            {
+                Toast.MakeText(Android.App.Application.Context, "system is offline", ToastLength.Long).Show();
+            }
+
+
+        }
+
+        public void GetChatUnRead()
+        {
+            try
+            {
+                dynamic job = new JObject();
+                job["srvcID"] = "F200";
+                job["eventID"] = "GET_CHATMSG_UNREAD";
+                job["mid"] = App.Amid;
+                job["to_from_id"] = App.Umid;
+                CallService("GetChatUnReadMsg", job);
+            }
+            catch (Exception ex)
+            {
+            }
+
+
+        }
+        void btnsend_Clicked(object sender, System.EventArgs e)
+        {
+
+            txtmsg.Focus();
+            try
+            {
+                if (String.IsNullOrWhiteSpace(txtmsg.Text))
+                {
+                    DisplayAlert("Alert", "Please Enter Message", "OK");
+                }
+
+                else
+                {
+                    dynamic job = new JObject();
+                    job["srvcID"] = "F100";
+                    job["eventID"] = "NEW_CHATMSG";
+                    job["from_ID"] = App.Amid;
+                    job["to_Id"] = App.Umid;
+                    job["message"] = txtmsg.Text;
+                    job["isRead"] = "0";
+                    job["isDeleted"] = "0";
+
+                    CallService("NewChatMsg", job);
+                }
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        public async Task CallService(string CallingPageId, JObject job)
+        {
+            if (!App.CheckConnection())
+            {
+                Toast.MakeText(Android.App.Application.Context, "system is offline", ToastLength.Long).Show();
+                return;
+            }
+            try
+            {
+                var data = JsonConvert.SerializeObject(job);
+                var content = new StringContent(data, Encoding.UTF8, "text/json");
+                HttpClient client = new HttpClient();
+                client.BaseAddress = new Uri(App.RestUrl);
+                string url1 = String.Format(App.RestUrl);
+                HttpResponseMessage response = await client.PostAsync(url1, content);
+                string result = response.Content.ReadAsStringAsync().Result;
+
+                OnDataReceived(CallingPageId, result);
+            }
+            catch (Exception ex)
+            {
+                Toast.MakeText(Android.App.Application.Context, "system is offline", ToastLength.Long).Show();
+            }
+        }
+
+        public void RefreshData()
+        {
+            lstMsg.ItemsSource = fcl;
+            var ss = lstMsg.ItemsSource.Cast<Object>().DefaultIfEmpty().LastOrDefault();
+            lstMsg.ScrollTo(ss, ScrollToPosition.MakeVisible, true);
+            lstMsg.IsRefreshing = true;
+        }
+        public void OnDataReceived(string CallingPageId, object oj)
+        {
+
+            try
+            {
+
+
+                JObject data = JObject.Parse(oj.ToString());
+                if (CallingPageId == "GetChatMsg")
+                {
+                    if (data["r_code"].ToString() == "100")
+                    {
+                        var Dataobj2 = JObject.Parse(data["r_data"].ToString())["result"][0].ToArray();
+                        for (int i = 0; i < Dataobj2.Count(); i++)
+                        {
+                            var Dataobj3 = Dataobj2[i].ToArray();
+                            if (Dataobj3[1].ToString() == "SENT")
+                            {
+                                if (!Dataobj3[5].ToString().Equals("1"))
+                                {
+                                    fcl.Add(new ChatList
+                                    {
+                                        Id = int.Parse(Dataobj3[0].ToString()),
+                                        Message = Dataobj3[3].ToString(),
+                                        IsReceiver = false,
+                                        IsSender = true
+                                    });
+                                }
+                            }
+                            else if (Dataobj3[1].ToString() == "INBOX")
+                            {
+                                if (!Dataobj3[5].ToString().Equals("1"))
+                                {
+                                    fcl.Add(new ChatList
+                                    {
+                                        Id = int.Parse(Dataobj3[0].ToString()),
+                                        Message = Dataobj3[3].ToString(),
+                                        IsReceiver = true,
+                                        IsSender = false
+                                    });
+                                }
+
+                            }
+
+
+                        }
+                        lstMsg.ItemsSource = fcl;
+
+                        App.GetChatLists = fcl.ToList();
+                        var last = lstMsg.ItemsSource.Cast<Object>().DefaultIfEmpty().LastOrDefault();
+                        lstMsg.ScrollTo(last, ScrollToPosition.MakeVisible, true);
+                    }
+                    else
+                    {
+                        lstMsg.ItemsSource = null;
+                    }
+
+
+                }
+                else if (CallingPageId == "GetChatUnReadMsg")
+                {
+                    if (data["r_code"].ToString() == "100")
+                    {
+
+                        var Dataobj2 = JObject.Parse(data["r_data"].ToString())["result"][0].ToArray();
+
+                        if (Dataobj2.Count() > 0)
+                        {
+                            for (int i = 0; i < Dataobj2.Count(); i++)
+                            {
+                                var Dataobj3 = Dataobj2[i].ToArray();
+                                if (Dataobj3[1].ToString() == "SENT")
+                                {
+                                    fcl.Add(new ChatList
+                                    {
+                                        Id = int.Parse(Dataobj3[0].ToString()),
+                                        Message = Dataobj3[3].ToString(),
+                                        IsReceiver = false,
+                                        IsSender = true
+                                    });
+                                }
+                                else if (Dataobj3[1].ToString() == "INBOX")
+                                {
+                                    fcl.Add(new ChatList
+                                    {
+                                        Id = int.Parse(Dataobj3[0].ToString()),
+                                        Message = Dataobj3[3].ToString(),
+                                        IsReceiver = true,
+                                        IsSender = false
+                                    });
+
+                                    InitStatus();
+                                }
+
+
+                            }
+
+                            lstMsg.ItemsSource = null;
+                            lstMsg.ItemsSource = fcl;
+
+                            App.GetChatLists = fcl.ToList();
+                            var last = lstMsg.ItemsSource.Cast<Object>().Last();
+                            lstMsg.ScrollTo(last, ScrollToPosition.MakeVisible, true);
+                        }
+
+
+
+
+
+                    }
+
+
+                }
+                else if (CallingPageId == "NewChatMsg")
+                {
+                    if (data["r_code"].ToString() == "100" && data["r_data"].ToString() == "Success")
+                    {
+                        fcl.Add(new ChatList
+                        {
+                            Id = int.Parse(_SAMPLE_ID.ToString()),
+                            Message = txtmsg.Text.ToString(),
+                            IsReceiver = false,
+                            IsSender = true
+                        });
+
+                        lstMsg.ItemsSource = null;
+                        lstMsg.ItemsSource = fcl;
+
+                        App.GetChatLists = fcl.ToList();
+                        var last = lstMsg.ItemsSource.Cast<Object>().DefaultIfEmpty().LastOrDefault();
+                        lstMsg.ScrollTo(last, ScrollToPosition.MakeVisible, true);
+                        txtmsg.Text = null;
+                    }
+                    else
+                    {
+                        DisplayAlert("Alert", data["r_data"].ToString(), "OK");
+                    }
+
+
+                }
+
+                else if (CallingPageId == "UPDATE_CHATSTA")
+                {
+
+
+                }
+                else if (CallingPageId == "UPDATE_CLEARCHAT")
+                {
+
+                }
+
+
+
+                Process.IsRunning = false;
+                Process.IsVisible = false;
+            }
+            catch
+            {
+            }
+
+        }
+
+
+        private void tbiClearChat_Clicked(object sender, EventArgs e)
+        {
+
+            try
+            {
+                dynamic job = new JObject();
+                job["srvcID"] = "F100";
+                job["eventID"] = "UPDATE_CLEARCHAT";
+                job["mid"] = App.Amid;
+                CallService("UPDATE_CLEARCHAT", job);
+            }
+            catch (Exception ex)
+            {
+            }
+
+
+
+        }
+
+        private void lstMsg_ItemAppearing(object sender, ItemVisibilityEventArgs e)
+        {
+
+        }
+
+        private void txtmsg_TextChanged(object sender, TextChangedEventArgs e)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,158 @@
+using Microsoft.CSharp.RuntimeBinder;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Photographer.Models;
+using Plugin.Media;
+using Plugin.Media.Abstractions;
+using Plugin.Notifications;
+using Plugin.Notifications.Abstractions;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
+using static Xamarin.Forms.PlatformConfiguration.AndroidSpecific.Application;
+using Object = Java.Lang.Object;
+
+namespace Photographer.Views
+{
+    public partial class EmployeeProfile : ContentPage
+    {
+
+        public void InitMasters()
+        {
+
+            try
+            {
+                dynamic job = new JObject();
+                job["srvcID"] = "F200";
+                job["eventID"] = "GET_MASTERS";
+
+              
+                CallService("BindMasters", job);
+            }
+            catch (Exception)
+            {
+                Android.Widget.Toast.MakeText(global::Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+            }
+        }
+
+
+      
+        public void displayTextName5(object sender, FocusEventArgs e)
+        {
+            stConfirmPwrd.IsVisible = true;
+            txtRePassword.IsEnabled = true;
+        }
+
+        public void displayTextName6(object sender, FocusEventArgs e)
+        {
+
+        }
+        void Category_SelectedIndexChanged(object sender, EventArgs e)
+        {
+
+        }
+
+        void btnCatRemove_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                Button btn = (Button)sender;
+                int id = (int)btn.CommandParameter;
+                var itemToRemove = ofcList.SingleOrDefault(r => r.Id == id);
+                if (itemToRemove != null)
+                {
+                    ofcList.Remove(itemToRemove);
+                }
+
+                dynamic job = new JObject();
+                job["srvcID"] = "F100";
+                job["eventID"] = "DELETE_ITEMS";
+                job["id"] = id;
+                job["mid"] = App.Amid;
+                CallService("DelItem", job);
+
+                lstCategory.ItemsSource = null;
+                lstCategory.ItemsSource = ofcList;
+            }
+            catch (Exception exp)
+            {
+
+            }
+
+        }
+
+        public void InitMasters1()
+        {
+
+            try
+            {
+                dynamic job = new JObject();
+                job["srvcID"] = "F200";
+                job["eventID"] = "GET_MASTERS";
+
+               
+                CallService("BindMasters", job);
+            }
+            catch (Exception)
+            {
+                Android.Widget.Toast.MakeText(global::Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+            }
+        }
+        public void BindEmpProfile()
+        {
+            try
+            {
+                dynamic job1 = new JObject();
+                job1["srvcID"] = "F200";
+                job1["eventID"] = "GET_EMPPROFILE";
+                job1["mid"] = App.Amid;
+             
+                CallService("BindProfileDetails", job1);
+            }
+            catch (Exception)
+            {
+                Android.Widget.Toast.MakeText(global::Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+            }
+
+
+        }
+
+        public async System.Threading.Tasks.Task CallService(string CallingPageId, JObject job)
+        {
+            if (!App.CheckConnection())
+            {
+                Android.Widget.Toast.MakeText(global::Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+            }
+            else
+            {
+                try
+                {
+                    dynamic data = job;
+                    var json = JsonConvert.SerializeObject(data);
+                    var requestContent = new StringContent(json, Encoding.UTF8, "text/json");
+
+                    HttpClient hcl = new HttpClient();
+                    hcl.BaseAddress = new Uri(App.RestUrl);
+                    var url = string.Format(App.RestUrl);
+                    var response = (await hcl.PostAsync(url, requestContent)).Content.ReadAsStringAsync().Result;
+                    OnDataReceived(CallingPageId, response);
+
+
+
+                }
+                catch (Exception exp)
+                {
+                    Android.Widget.Toast.MakeText(global::Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+                }
+
+            }
+        }
+
+
+    }
+}
