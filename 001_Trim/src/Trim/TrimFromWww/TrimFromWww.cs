@@ -17,30 +17,30 @@ namespace TrimTextToURL.Trim.TrimFromWww
                 return outUrl;
             } else if (inUrl.Contains(".in"))
             {
-                outUrl = TrimWithIn.trimWithIn(inUrl);
+                outUrl = "https://" + TrimWithIn.trimWithIn(inUrl);
                 return outUrl;
             }
             else if (inUrl.Contains(".net"))
             {
-                outUrl = TrimWithNet.trimWithNet(inUrl);
+                outUrl = "https://" + TrimWithNet.trimWithNet(inUrl);
                 return outUrl;
             }else if (inUrl.Contains(".org"))
             {
-                outUrl = TrimWithOrg.trimWithOrg(inUrl);
+                outUrl = "https://" + TrimWithOrg.trimWithOrg(inUrl);
                 return outUrl;
             }else if (inUrl.Contains(".uk"))
             {
-                outUrl = TrimWithUk.trimWithUk(inUrl);
+                outUrl = "https://" + TrimWithUk.trimWithUk(inUrl);
                 return outUrl;
             }
             else if (inUrl.Contains(".us"))
             {
-                outUrl = TrimWithUs.trimWithUs(inUrl);
+                outUrl = "https://" + TrimWithUs.trimWithUs(inUrl);
                 return outUrl;
             }
             else if (inUrl.Contains(".be"))
             {
-                outUrl = TrimWithBe.trimWithBe(inUrl);
+                outUrl = "https://" + TrimWithBe.trimWithBe(inUrl);
               
             }
 
