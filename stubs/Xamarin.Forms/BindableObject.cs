@@ -46,13 +46,19 @@ namespace Xamarin.Forms
         public object ConverterParameter { get; set; }
         public object Source { get; set; }
 
-        internal object Evaluate(object context, Type targetType)
+        /// <summary>False when the source has no property of the path's name (the target then keeps its value).</summary>
+        internal bool TryEvaluate(object context, Type targetType, out object value)
         {
             var source = Source ?? context;
-            object value = source;
+            value = source;
             if (source != null && !string.IsNullOrEmpty(Path) && Path != ".")
-                value = source.GetType().GetProperty(Path)?.GetValue(source);
-            return Converter == null ? value : Converter.Convert(value, targetType, ConverterParameter, CultureInfo.CurrentCulture);
+            {
+                var property = source.GetType().GetProperty(Path);
+                if (property == null) return false;
+                value = property.GetValue(source);
+            }
+            if (Converter != null) value = Converter.Convert(value, targetType, ConverterParameter, CultureInfo.CurrentCulture);
+            return true;
         }
     }
 
@@ -93,8 +99,8 @@ namespace Xamarin.Forms
 
         void ApplyBinding(BindableProperty property, Binding binding)
         {
-            if (binding.Source == null && BindingContext == null) return;
-            SetValue(property, binding.Evaluate(BindingContext, property.ReturnType));
+            if ((binding.Source != null || BindingContext != null) && binding.TryEvaluate(BindingContext, property.ReturnType, out var value))
+                SetValue(property, value);
         }
 
         public void SetBinding(BindableProperty targetProperty, BindingBase binding)

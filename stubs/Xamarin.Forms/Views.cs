@@ -261,7 +261,7 @@ namespace Xamarin.Forms
                 itemsSource = value;
                 Items.Clear();
                 foreach (var item in value ?? new object[0])
-                    Items.Add(ItemDisplayBinding is Binding b ? b.Evaluate(item, typeof(string))?.ToString() : item?.ToString());
+                    Items.Add(ItemDisplayBinding is Binding b && b.TryEvaluate(item, typeof(string), out var text) ? text?.ToString() : item?.ToString());
                 SelectedIndex = Math.Max(-1, Math.Min(SelectedIndex, Items.Count - 1));
                 UpdateSelectedItem();
             }
@@ -404,5 +404,18 @@ namespace Xamarin.Forms
     {
         public BindableProperty Property { get; set; }
         public object Value { get; set; }
+    }
+}
+
+namespace Xamarin.Forms
+{
+    public sealed class Command : System.Windows.Input.ICommand
+    {
+        readonly System.Action<object> execute;
+        public Command(System.Action execute) { this.execute = _ => execute(); }
+        public Command(System.Action<object> execute) { this.execute = execute; }
+        public event System.EventHandler CanExecuteChanged { add { } remove { } }
+        public bool CanExecute(object parameter) => true;
+        public void Execute(object parameter) => execute(parameter);
     }
 }

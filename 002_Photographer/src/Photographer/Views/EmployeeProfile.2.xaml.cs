@@ -1,4 +1,3 @@
-using Java.Nio;
 using Newtonsoft.Json.Linq;
 using Photographer.Models;
 using System;

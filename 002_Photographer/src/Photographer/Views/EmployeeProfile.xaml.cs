@@ -49,7 +49,7 @@ namespace Photographer.Views
                 CallService("loadEmpImg", body);
         }
 
-        public void OnEdit(object sender, System.EventArgs e, ItemTappedEventArgs et)
+        public void OnEdit(object sender, System.EventArgs e)
         {
                 var button = (Button)sender;
                 var event_id = button.CommandParameter;

@@ -1,9 +1,6 @@
 using Android.Widget;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Photographer.Helpers;
-using Photographer.Model;
-using Photographer.Service;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,17 +3,10 @@ using System;
 
 using Android.App;
 using Android.Content;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
 using Android.Widget;
 using System.Net.Http.Headers;
-using Android.Content.Res;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Android.Graphics;
-using Android.Util;
-using Java.Text;
 
 namespace Photographer.Views
 {

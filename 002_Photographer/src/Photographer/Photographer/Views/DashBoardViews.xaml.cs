@@ -5,9 +5,9 @@ using Xamarin.Forms.Xaml;
 namespace Photographer.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class DashBoardViews : ContentPage
+    public partial class DashBoard : ContentPage
     {
-        public DashBoardViews()
+        public DashBoard()
         {
             InitializeComponent();
         }

@@ -2,21 +2,13 @@ namespace Photographer.Views
 {
     using System;
     using System.Net.Http;
-    using Photographer.BusinessObjects.DataType;
-    using Photographer.BusinessServiceLayer;
     using Photographer.CustomControl;
-    using Photographer.DataAccessObjects;
-    using Photographer.Interfaces;
     using Photographer.Models;
     using Photographer.Settings;
-    using Photographer.Utilities;
-    using Photographer.ViewModels;
-    using Photographer.Views.Menu;
     using Plugin.DeviceInfo;
     using Plugin.InputKit.Shared.Controls;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    using static Utilities.Enum;
 
     /// <summary>
     /// Employee Profile

@@ -13,7 +13,6 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 using System.IO;
 using Plugin.DeviceInfo;
-using Photographer.Helpers;
 
 namespace Photographer.Views
 {

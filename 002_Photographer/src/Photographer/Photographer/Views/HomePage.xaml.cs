@@ -5,7 +5,6 @@ using System.Linq;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms;
 using System.Threading.Tasks;
-using Photographer.Services;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

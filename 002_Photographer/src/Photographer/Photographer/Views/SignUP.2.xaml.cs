@@ -1,27 +1,19 @@
 using Photographer.Models;
-using Photographer.Resources;
-using Photographer.ViewModels;
 using Photographer.Views;
 using Plugin.Connectivity;
 using Plugin.DeviceInfo;
-using Photographer.Services;
 using System;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Android.Telephony;
 using Android;
 using Android.App;
-using Android.OS;
 using Android.Content;
 using Plugin.DeviceInfo.Abstractions;
-using Android.Content.PM;
 using Android.Widget;
-using Photographer.Helpers;
 
 namespace Photographer.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SignUP : ContentPage
     {
         void btnAddCategory_Clicked(object sender, EventArgs e)

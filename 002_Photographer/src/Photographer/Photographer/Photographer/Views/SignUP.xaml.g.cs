@@ -1,11 +1,24 @@
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace Photographer.Views
 {
     public partial class SignUP : ContentPage
     {
+        private Label lblImage, lblCOMPANYNAME, lblName, MenName, lblCOMPANYADDRESS, lblComapnyAddr, lblState, lblWEBSITE, lblEMAIL, lblPhoneNo, MemPhone, lblOfcCategory, MemCategory, lblAboutUs, lblPassword, MemPassword1, lblRePassword, MemPassword;
+        private StackLayout imgText, disCompanyName, dispName, dispState, dispWeb, dispEmail, dispPhone, dispCategory, disList, dispAbt, dispPassword, dispRepassword;
+        private Entry txtCompanyName, txtname, txtWebsite, txtEmail, txtPhone, txtNoofDevice, txtPassword, txtRePassword;
+        private Editor txtCompanyadd, txtAboutUs;
+        private Picker PState, Category;
+        private Button btnAddCategory, btnPayNow;
+        private Image Image1;
+        private ListView lstCategory;
+        private ActivityIndicator activityIndicator;
+        private ResourceDictionary AppDictionary;
+
         private void InitializeComponent()
         {
+            this.LoadFromXaml(typeof(SignUP)); // Views/SignUP.xaml: the template of the category rows
             var captionColor = Color.FromHex("#274668");
             var backgroundColor = Color.FromHex("#0071C1");
             var borderColor = Color.FromHex("#E1E1E1");
@@ -252,6 +265,7 @@ namespace Photographer.Views
             };
             lstCategory.SetBinding(ListView.ItemsSourceProperty, "OfficeCategoryList");
             lstCategory.SetBinding(ListView.SelectedItemProperty, "Id");
+            lstCategory.ItemTemplate = this.FindByName<ListView>("catignoreList").ItemTemplate;
 
             disList = new StackLayout
             {

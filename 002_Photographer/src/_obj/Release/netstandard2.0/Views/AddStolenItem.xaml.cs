@@ -11,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 using Photographer.Models;
 using Photographer.Views;
-using Photographer.Services;
 using Photographer.ViewModel;
 using Android.Widget;
 

@@ -1,7 +1,5 @@
 using Android.App;
 using Android.Content;
-using Android.OS;
-using Android.Util;
 using Android.Widget;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

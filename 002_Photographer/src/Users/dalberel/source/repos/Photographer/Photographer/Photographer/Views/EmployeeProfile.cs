@@ -4,8 +4,6 @@ using Newtonsoft.Json.Linq;
 using Photographer.Models;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using Plugin.Notifications;
-using Plugin.Notifications.Abstractions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,0 +1,7 @@
+namespace Photographer
+{
+    public interface IAndroidMethod
+    {
+        void CloseApp();
+    }
+}

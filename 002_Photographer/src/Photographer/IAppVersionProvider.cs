@@ -1,0 +1,7 @@
+namespace Photographer
+{
+    public interface IAppVersionProvider
+    {
+        string AppVersion { get; }
+    }
+}

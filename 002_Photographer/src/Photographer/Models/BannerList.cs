@@ -1,0 +1,6 @@
+namespace Photographer.Models
+{
+    public class BannerList
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Photographer.ViewModel
+{
+    public class DetailsViewModel
+    {
+    }
+}
