@@ -322,8 +322,8 @@ namespace Photographer
                             {
                                 {
                                     IEnumerable<JToken> results1 = results[i].ToArray();
-                                    SB.Append(results1.ToArray()[i].ToString() + "  **** ");
-                                    SB1.Append(results1.ToArray()[i].ToString());
+                                    SB.Append(results1.ToArray()[0].ToString() + "  **** ");
+                                    SB1.Append(results1.ToArray()[0].ToString());
                                 }
                             }
                             SB.Append("*");
