@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Diagnostics.Tracing;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -201,29 +202,24 @@ namespace Xamarin.Forms
             while (clock.Elapsed < duration) RunOne(10);
         }
 
-        /// <summary>Counts the HTTP requests in flight, so that a request that nothing awaits yet still keeps the app busy.</summary>
-        sealed class HttpWatch : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+        /// <summary>Counts the HTTP requests in flight, response bodies read included, so that a request that nothing
+        /// awaits yet still keeps the app busy.</summary>
+        sealed class HttpWatch : EventListener
         {
-            static IDisposable subscription;
+            static HttpWatch watch;
 
-            public static void Start()
+            public static void Start() { if (watch == null) watch = new HttpWatch(); }
+
+            protected override void OnEventSourceCreated(EventSource source)
             {
-                if (subscription == null) subscription = DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
+                if (source.Name == "System.Net.Http") EnableEvents(source, EventLevel.Informational);
             }
 
-            public void OnNext(DiagnosticListener listener)
+            protected override void OnEventWritten(EventWrittenEventArgs e)
             {
-                if (listener.Name == "HttpHandlerDiagnosticListener") listener.Subscribe(this);
+                if (e.EventName == "RequestStart") Request(1);
+                else if (e.EventName == "RequestStop") Request(-1);
             }
-
-            public void OnNext(KeyValuePair<string, object> e)
-            {
-                if (e.Key == "System.Net.Http.Request") Request(1);
-                else if (e.Key == "System.Net.Http.Response") Request(-1);
-            }
-
-            public void OnCompleted() { }
-            public void OnError(Exception error) { }
         }
     }
 }

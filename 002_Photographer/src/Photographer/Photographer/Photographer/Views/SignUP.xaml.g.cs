@@ -350,7 +350,7 @@ namespace Photographer.Views
                 FontAttributes = FontAttributes.Bold,
                 BorderRadius = 15
             };
-            btnPayNow.Clicked += btnPayNow_Clicked;
+            btnPayNow.Clicked += OnButtonClicked;
 
             activityIndicator = new ActivityIndicator { IsVisible = false };
 

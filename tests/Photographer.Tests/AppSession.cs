@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using Phone;
+using Photographer;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Photographer.Tests
+{
+    /// <summary>
+    /// One run of the app as the phone runs it: the backend replacement on a free port with a new database,
+    /// App.RestUrl pointed at it, and the app booted on the stand-in's main loop by the phone's own Boot.
+    /// </summary>
+    public sealed class AppSession : IDisposable
+    {
+        readonly Process server;
+        readonly List<string> serverOutput = new List<string>();
+        readonly string database = Path.Combine(Path.GetTempPath(), $"photographer-{Guid.NewGuid():N}.db");
+        public readonly RecordingPhone Phone = new RecordingPhone();
+        public readonly MainLoop Loop;
+        public readonly string Url;
+
+        public AppSession(Action<AppSession> beforeStart = null)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Url = $"http://127.0.0.1:{port}/";
+            server = Process.Start(new ProcessStartInfo("dotnet", $"Server.dll --port {port} --db \"{database}\"")
+            {
+                WorkingDirectory = AppContext.BaseDirectory, RedirectStandardOutput = true, UseShellExecute = false
+            });
+            server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (serverOutput) serverOutput.Add(e.Data); };
+            server.BeginOutputReadLine();
+            var clock = Stopwatch.StartNew();
+            while (!serverOutput.ToList().Any(line => line.StartsWith("Photographer server")))
+            {
+                Assert.False(server.HasExited, "the server stopped");
+                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(30), "the server did not start");
+                System.Threading.Thread.Sleep(50);
+            }
+            foreach (var field in typeof(App).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => !f.IsInitOnly))
+                field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            App.RestUrl = Url;
+            beforeStart?.Invoke(this);
+            Loop = Program.Boot(Phone);
+            Run();
+        }
+
+        /// <summary>Runs the app until it is idle (waiting for the user).</summary>
+        public void Run() => Assert.True(Loop.RunUntilIdle(TimeSpan.FromSeconds(30)), "the app did not become idle");
+
+        public Page Top => Screen.TopPage;
+        public T Find<T>(string name) where T : Element => Screen.Find<T>(name);
+
+        public void Type(string entry, string text) { Screen.Type(entry, text); Run(); }
+        public void Tap(string target, int row = 0) { Screen.Tap(target, row); Run(); }
+        public void TapRow(int row, string list = null) { Screen.TapRow(row, list); Run(); }
+        public void Pick(string picker, string item) { Screen.Pick(picker, item); Run(); }
+
+        /// <summary>The text of the oldest open alert; answers it with its first button.</summary>
+        public string Alert(string button = null)
+        {
+            var dialog = Phone.Dialogs.FirstOrDefault() ?? throw new Xunit.Sdk.XunitException("no alert is open");
+            Assert.True(Phone.Answer(button ?? dialog.Buttons[0]));
+            Run();
+            return dialog.Message ?? dialog.Title;
+        }
+
+        /// <summary>The OTPs the server "sent by SMS" to the phone, oldest first.</summary>
+        public List<string> Otps(string phone)
+        {
+            lock (serverOutput)
+                return serverOutput.Select(line => Regex.Match(line, $@"^SMS to {phone}: (\d+)$")).Where(m => m.Success).Select(m => m.Groups[1].Value).ToList();
+        }
+
+        public string Otp(string phone) => Otps(phone).Last();
+
+        /// <summary>Asks the server directly (to see what it stored).</summary>
+        public JObject Post(object request)
+        {
+            using (var client = new HttpClient())
+            {
+                var reply = client.PostAsync(Url, new StringContent(JObject.FromObject(request).ToString(), Encoding.UTF8, "text/json")).Result;
+                return JObject.Parse(reply.Content.ReadAsStringAsync().Result);
+            }
+        }
+
+        /// <summary>Changes the server's stored data by hand (a test's own setup).</summary>
+        public void Sql(string sql)
+        {
+            using (var db = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + database))
+            {
+                db.Open();
+                using (var command = db.CreateCommand()) { command.CommandText = sql; command.ExecuteNonQuery(); }
+            }
+        }
+
+        /// <summary>A small picture file, as a photo the user picks.</summary>
+        public static string Photo()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "photographer-test.png");
+            File.WriteAllBytes(path, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGNgKDwIAAK8AXAD1A0bAAAAAElFTkSuQmCC"));
+            return path;
+        }
+
+        /// <summary>Registers a member from the login page through the app's sign-up and OTP pages; ends on LogIn.</summary>
+        public void Register(string phone, string password = "secret", string name = "Ravi Kumar", string category = "Photographer", int qty = 3)
+        {
+            Tap("NEW USER");
+            Type("txtCompanyName", name + " Studio");
+            Type("txtname", name);
+            Type("txtCompanyadd", "12 MG Road, Pune");
+            Pick("PState", "Maharashtra");
+            Type("txtWebsite", "www.ravistudio.in");
+            Type("txtEmail", "ravi@studio.in");
+            Type("txtPhone", phone);
+            Pick("Category", category);
+            Type("txtNoofDevice", qty.ToString());
+            Tap("btnAddCategory");
+            Phone.PhotoPicker = Photo;
+            Tap("Image1");
+            Type("txtAboutUs", "Weddings and events, www.ravistudio.in");
+            Type("txtPassword", password);
+            Type("txtRePassword", password);
+            Tap("Register");
+            Type("txtOtp", Otp(phone));
+            Tap("Verify OTP");
+            Assert.Equal("Registraion Created Successfully !!!", Alert());
+        }
+
+        /// <summary>Logs in on the login page; App.Amid is then the member's id, set by the login page itself.</summary>
+        public void LogIn(string phone, string password = "secret")
+        {
+            Type("txtMobileNo", phone);
+            Type("txtPassword", password);
+            Tap("LOG IN");
+        }
+
+        /// <summary>Registers a member and logs in as the login page does (its membership check sends a new member to
+        /// OnlinePage, with App.Amid set), then opens the dashboard behind that check, as a test's own step.</summary>
+        public void OpenDashboardAs(string phone, string name = "Ravi Kumar", string category = "Photographer", int qty = 3)
+        {
+            Register(phone, name: name, category: category, qty: qty);
+            LogIn(phone);
+            Assert.IsType<Views.OnlinePage>(Top);
+            Top.Navigation.PushAsync(new Views.DashBoard());
+            Run();
+        }
+
+        public void Dispose()
+        {
+            try { server.Kill(); server.WaitForExit(); } catch (InvalidOperationException) { }
+            File.Delete(database);
+        }
+    }
+}
