@@ -124,10 +124,12 @@ namespace Phone
             Element within = row == 0 ? null : Rows(list == null ? Everything(Top).OfType<ListView>().First() : Find<ListView>(list))[row - 1];
             var view = Find<View>(target, within);
             if (view is Button button) { button.SendClicked(); return; }
-            var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault()
-                ?? (view.Parent as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault()
-                ?? throw new InvalidOperationException($"'{target}' cannot be tapped");
-            tap.SendTapped(view);
+            for (var e = view; e != null; e = e.Parent as View)
+            {
+                var tap = e.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+                if (tap != null) { tap.SendTapped(e); return; }
+            }
+            throw new InvalidOperationException($"'{target}' cannot be tapped");
         }
 
         /// <summary>Taps row n (from 1) of a list (the first visible list when none is named).</summary>
