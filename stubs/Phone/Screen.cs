@@ -110,7 +110,7 @@ namespace Phone
                 ?? throw new InvalidOperationException($"No {typeof(T).Name} '{nameOrText}' on {TopPage.GetType().Name}");
         }
 
-        static string TextOf(Element e) => e is Button b ? b.Text : e is Label l ? l.Text : e is ToolbarItem t ? t.Text : null;
+        static string TextOf(Element e) => e is Button b ? b.Text : e is Label l ? l.Text : e is ToolbarItem t ? t.Text : (e as Image)?.Source?.ToString();
 
         // ---- the user's actions ----
 

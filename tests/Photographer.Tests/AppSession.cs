@@ -66,6 +66,13 @@ namespace Photographer.Tests
         public Page Top => Screen.TopPage;
         public T Find<T>(string name) where T : Element => Screen.Find<T>(name);
 
+        /// <summary>Whether a visible element of that name (or text) is on the screen.</summary>
+        public bool Shows(string name)
+        {
+            try { Screen.Find<Element>(name); return true; }
+            catch (InvalidOperationException) { return false; }
+        }
+
         public void Type(string entry, string text) { Screen.Type(entry, text); Run(); }
         public void Tap(string target, int row = 0) { Screen.Tap(target, row); Run(); }
         public void TapRow(int row, string list = null) { Screen.TapRow(row, list); Run(); }
@@ -118,13 +125,14 @@ namespace Photographer.Tests
         }
 
         /// <summary>Registers a member from the login page through the app's sign-up and OTP pages; ends on LogIn.</summary>
-        public void Register(string phone, string password = "secret", string name = "Ravi Kumar", string category = "Photographer", int qty = 3)
+        public void Register(string phone, string password = "secret", string name = "Ravi Kumar", string category = "Photographer", int qty = 3,
+            string state = "Maharashtra", string address = "12 MG Road, Pune")
         {
             Tap("NEW USER");
             Type("txtCompanyName", name + " Studio");
             Type("txtname", name);
-            Type("txtCompanyadd", "12 MG Road, Pune");
-            Pick("PState", "Maharashtra");
+            Type("txtCompanyadd", address);
+            Pick("PState", state);
             Type("txtWebsite", "www.ravistudio.in");
             Type("txtEmail", "ravi@studio.in");
             Type("txtPhone", phone);
@@ -141,6 +149,10 @@ namespace Photographer.Tests
             Tap("Verify OTP");
             Assert.Equal("Registraion Created Successfully !!!", Alert());
         }
+
+        /// <summary>The member id the server gives a phone (asked as the login page asks).</summary>
+        public string MemberId(string phone, string password = "secret")
+            => Post(new { srvcID = "F000", phone, password })["r_data"]["result"][0][0][0].ToString();
 
         /// <summary>Logs in on the login page; App.Amid is then the member's id, set by the login page itself.</summary>
         public void LogIn(string phone, string password = "secret")

@@ -38,7 +38,7 @@ namespace Photographer.Tests
 
         static void ReportItem(AppSession app, string phone)
         {
-            var mid = app.Post(new { srvcID = "F000", phone, password = "secret" })["r_data"]["result"][0][0][0].ToString();
+            var mid = app.MemberId(phone);
             app.Post(new { srvcID = "F100", eventID = "STOLEN_ITEM", mid, Name = "Nikon D850", Description = "Taken from the studio", SrNo = "NK850-777", ProductNo = "D850" });
         }
 
@@ -63,7 +63,7 @@ namespace Photographer.Tests
                 Assert.IsType<ViewMoreDetails>(app.Top);
                 Assert.Equal(new[] { "Ravi Kumar", "Ravi Kumar Studio", "12 MG Road, Pune", "9876543210", "Taken from the studio", "NK850-777", "D850" },
                     new[] { "lblName", "lblCompName", "lblAddress", "lblContNo", "lblDescription", "lblSrNo", "lblProductNo" }.Select(n => app.Find<Label>(n).Text));
-                Assert.DoesNotContain("lblWebSite", Phone.Screen.Show(app.Phone));
+                Assert.False(app.Shows("lblWebSite"));
                 app.Tap("Register to View More");
                 Assert.IsType<SignUP>(app.Top);
             }
