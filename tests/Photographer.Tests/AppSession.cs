@@ -106,13 +106,13 @@ namespace Photographer.Tests
             }
         }
 
-        /// <summary>Changes the server's stored data by hand (a test's own setup).</summary>
-        public void Sql(string sql)
+        /// <summary>Reads or changes the server's stored data by hand (a test's own setup and checks); the first value.</summary>
+        public object Sql(string sql)
         {
             using (var db = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + database))
             {
                 db.Open();
-                using (var command = db.CreateCommand()) { command.CommandText = sql; command.ExecuteNonQuery(); }
+                using (var command = db.CreateCommand()) { command.CommandText = sql; return command.ExecuteScalar(); }
             }
         }
 
