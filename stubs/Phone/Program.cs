@@ -23,7 +23,7 @@ namespace Phone
     public static class Program
     {
         const string Help = @"Actions:
-  type <entry> <text>        tap <button|item|text> [row <n>]   row <n> [<list>]
+  type <entry> [row <n>] <text>   tap <button|item|text> [row <n>]   row <n> [<list>]
   pick <picker> <item>       toggle <switch>                    date <picker> dd/MM/yyyy    time <picker> HH:mm
   answer <button>            tab <title>                        back    wait <seconds>    show    help    quit
 Elements are named by their x:Name; buttons, toolbar items and tappable labels also by their text.";
@@ -76,7 +76,10 @@ Elements are named by their x:Name; buttons, toolbar items and tappable labels a
             string Rest(int from) => string.Join(" ", words.Skip(from));
             switch (words[0])
             {
-                case "type": Screen.Type(words[1], Rest(2)); break;
+                case "type":
+                    if (words.Length > 3 && words[2] == "row") Screen.Type(words[1], Rest(4), int.Parse(words[3]));
+                    else Screen.Type(words[1], Rest(2));
+                    break;
                 case "tap":
                     var at = Array.IndexOf(words, "row");
                     if (at > 1 && at == words.Length - 2) Screen.Tap(string.Join(" ", words.Skip(1).Take(at - 1)), int.Parse(words[at + 1]));

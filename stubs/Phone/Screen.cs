@@ -107,22 +107,25 @@ namespace Phone
         {
             var all = Everything(within ?? Top).OfType<T>().ToList();
             return all.FirstOrDefault(e => NameOf(e) == nameOrText) ?? all.FirstOrDefault(e => TextOf(e) == nameOrText)
+                ?? all.FirstOrDefault(e => e.GetType().Name.ToLowerInvariant() == nameOrText)
                 ?? throw new InvalidOperationException($"No {typeof(T).Name} '{nameOrText}' on {TopPage.GetType().Name}");
         }
 
-        static string TextOf(Element e) => e is Button b ? b.Text : e is Label l ? l.Text : e is ToolbarItem t ? t.Text : (e as Image)?.Source?.ToString();
+        static string TextOf(Element e) => e is Button b ? b.Text ?? b.Image?.File : e is Label l ? l.Text : e is ToolbarItem t ? t.Text : (e as Image)?.Source?.ToString();
 
         // ---- the user's actions ----
 
-        public static void Type(string entry, string text) => Find<InputView>(entry).Text = text;
+        /// <summary>Types into an entry or editor by name (an unnamed one by its kind, "entry"); with a row number, the one inside that list row.</summary>
+        public static void Type(string entry, string text, int row = 0) => Find<InputView>(entry, Row(row)).Text = text;
 
-        /// <summary>Taps a button, toolbar item or tappable view by name or text; with a row number, the one inside that list row.</summary>
-        public static void Tap(string target, int row = 0, string list = null)
+        static Element Row(int row) => row == 0 ? null : Rows(Everything(Top).OfType<ListView>().First())[row - 1];
+
+        /// <summary>Taps a button, toolbar item or tappable view by name or text; with a row number, the one inside that row of the first visible list.</summary>
+        public static void Tap(string target, int row = 0)
         {
             var item = Top.ToolbarItems.FirstOrDefault(t => t.Text == target || NameOf(t) == target);
             if (item != null && row == 0) { item.Activate(); return; }
-            Element within = row == 0 ? null : Rows(list == null ? Everything(Top).OfType<ListView>().First() : Find<ListView>(list))[row - 1];
-            var view = Find<View>(target, within);
+            var view = Find<View>(target, Row(row));
             if (view is Button button) { button.SendClicked(); return; }
             for (var e = view; e != null; e = e.Parent as View)
             {

@@ -298,8 +298,13 @@ namespace Xamarin.Forms
         public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Clr(typeof(ListView), nameof(ItemsSource));
         public static readonly BindableProperty SelectedItemProperty = BindableProperty.Clr(typeof(ListView), nameof(SelectedItem));
 
-        public IEnumerable ItemsSource { get; set; }
-        public DataTemplate ItemTemplate { get; set; }
+        readonly Dictionary<object, Cell> cells = new Dictionary<object, Cell>(ReferenceEqualityComparer.Instance);
+        IEnumerable itemsSource;
+        DataTemplate itemTemplate;
+
+        /// <summary>Setting it (or the template) makes new rows, as the platform would.</summary>
+        public IEnumerable ItemsSource { get => itemsSource; set { itemsSource = value; cells.Clear(); } }
+        public DataTemplate ItemTemplate { get => itemTemplate; set { itemTemplate = value; cells.Clear(); } }
         public object SelectedItem { get; set; }
         public bool HasUnevenRows { get; set; }
         public bool IsPullToRefreshEnabled { get; set; }
@@ -315,7 +320,9 @@ namespace Xamarin.Forms
         /// <summary>The row of an item, built from the item template and bound to the item.</summary>
         public Cell CreateCell(object item)
         {
+            if (item != null && cells.TryGetValue(item, out var made)) return made;
             var cell = ItemTemplate?.CreateContent() as Cell ?? new TextCell { Text = item?.ToString() };
+            if (item != null) cells[item] = cell;
             cell.Parent = this;
             cell.BindingContext = item;
             return cell;

@@ -73,7 +73,7 @@ namespace Photographer.Tests
             catch (InvalidOperationException) { return false; }
         }
 
-        public void Type(string entry, string text) { Screen.Type(entry, text); Run(); }
+        public void Type(string entry, string text, int row = 0) { Screen.Type(entry, text, row); Run(); }
         public void Tap(string target, int row = 0) { Screen.Tap(target, row); Run(); }
         public void TapRow(int row, string list = null) { Screen.TapRow(row, list); Run(); }
         public void Pick(string picker, string item) { Screen.Pick(picker, item); Run(); }
@@ -116,11 +116,13 @@ namespace Photographer.Tests
             }
         }
 
-        /// <summary>A small picture file, as a photo the user picks.</summary>
-        public static string Photo()
+        /// <summary>A small picture file (1 or 2 pixels wide), as a photo the user picks.</summary>
+        public static string Photo(int width = 1)
         {
-            var path = Path.Combine(Path.GetTempPath(), "photographer-test.png");
-            File.WriteAllBytes(path, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGNgKDwIAAK8AXAD1A0bAAAAAElFTkSuQmCC"));
+            var path = Path.Combine(Path.GetTempPath(), $"photographer-test-{width}.png");
+            File.WriteAllBytes(path, Convert.FromBase64String(width == 1
+                ? "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGNgKDwIAAK8AXAD1A0bAAAAAElFTkSuQmCC"
+                : "iVBORw0KGgoAAAANSUhEUgAAAAIAAAABCAIAAAB7QOjdAAAADUlEQVR4nGP4zwAE/wEHAAH/4iOeWQAAAABJRU5ErkJggg=="));
             return path;
         }
 
@@ -139,7 +141,7 @@ namespace Photographer.Tests
             Pick("Category", category);
             Type("txtNoofDevice", qty.ToString());
             Tap("btnAddCategory");
-            Phone.PhotoPicker = Photo;
+            Phone.PhotoPicker = () => Photo();
             Tap("Image1");
             Type("txtAboutUs", "Weddings and events, www.ravistudio.in");
             Type("txtPassword", password);

@@ -30,6 +30,7 @@ namespace Photographer.Views
         public EmployeeProfile()
         {
             InitializeComponent();
+            lstCategory.ItemTemplate = CreateCategoryTemplate();
           
             InitMasters();
             BindEmpProfile();

@@ -81,7 +81,7 @@ namespace Photographer.Views
                         txtCompanyName.Text = js[7].ToString();
                         txtCompanyadd.Text = js[1].ToString();
                         txtAboutUs.Text = js[8].ToString();
-                        string netText = js[8].ToString().Replace(Environment.NewLine, js[9].ToString());
+                        string netText = js[8].ToString().Replace(Environment.NewLine, "\n");
                         int height = netText.Length;
                         int NewSize = 30 * (height / 30);
                         if (NewSize > 80)
