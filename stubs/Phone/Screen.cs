@@ -32,7 +32,7 @@ namespace Phone
             var text = new StringBuilder();
             var tabs = Top.Parent as TabbedPage;
             text.AppendLine($"== {TopPage.GetType().Name}: {TopPage.Title}" + (tabs == null ? "" : " | tabs: " + string.Join(" ", tabs.Children.Select(t => t == Top ? $"<{t.Title}>" : t.Title))));
-            if (Top.ToolbarItems.Count > 0) text.AppendLine("toolbar: " + string.Join(" ", Top.ToolbarItems.Select(t => $"[{t.Text}]")));
+            if (Top.ToolbarItems.Count > 0) text.AppendLine("toolbar: " + string.Join(" ", Top.ToolbarItems.Select(t => $"[{t.Text ?? t.Icon?.File}]")));
             foreach (var (element, depth) in Visible(Top, 0))
             {
                 var line = Describe(element);

@@ -205,8 +205,8 @@ namespace Xamarin.Forms
 
         public static object FromString(string s, Type type)
         {
-            s = s.Trim();
             if (type == typeof(string) || type == typeof(object)) return s;
+            s = s.Trim();
             if (type == typeof(bool)) return bool.Parse(s);
             if (type.IsEnum) return Enum.Parse(type, s, true);
             if (type == typeof(double) && Enum.TryParse(s, out NamedSize size)) return Device.GetNamedSize(size, typeof(Label));

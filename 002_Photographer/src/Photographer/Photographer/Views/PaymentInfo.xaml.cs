@@ -46,7 +46,6 @@ namespace Photographer.Views
                             JobOnline["payment_mode"] = "Paytm";
                             JobOnline["phone"] = App.Mob;
                             CallService("Pay_Paytm", JobOnline);
-                            await Navigation.PushAsync(new Paytm());
                             break;
                         default:
                             break;
