@@ -412,16 +412,13 @@ namespace Xamarin.Forms
         public BindableProperty Property { get; set; }
         public object Value { get; set; }
     }
-}
 
-namespace Xamarin.Forms
-{
-    public sealed class Command : System.Windows.Input.ICommand
+    public sealed class Command : ICommand
     {
-        readonly System.Action<object> execute;
-        public Command(System.Action execute) { this.execute = _ => execute(); }
-        public Command(System.Action<object> execute) { this.execute = execute; }
-        public event System.EventHandler CanExecuteChanged { add { } remove { } }
+        readonly Action<object> execute;
+        public Command(Action execute) { this.execute = _ => execute(); }
+        public Command(Action<object> execute) { this.execute = execute; }
+        public event EventHandler CanExecuteChanged { add { } remove { } }
         public bool CanExecute(object parameter) => true;
         public void Execute(object parameter) => execute(parameter);
     }

@@ -107,7 +107,7 @@ namespace Xamarin.Forms.Xaml
                     var property = Values.Property(target.GetType(), child.Name.LocalName.Substring(dot + 1));
                     foreach (var item in child.Elements()) AddOrSet(target, property, item);
                 }
-                else if (dot < 0)
+                else
                     AddOrSet(target, Values.Property(target.GetType(), target.GetType().GetCustomAttribute<ContentPropertyAttribute>()?.Name ?? ""), child);
             }
         }
