@@ -10,7 +10,7 @@ namespace Server
         public static JObject LOGIN(JObject q)
         {
             var rows = Rows("SELECT mid, phone, email, name, status, login_date FROM members WHERE phone = $1 AND password = $2", PhoneOf(q, "phone"), Text(q, "password"));
-            return rows.Count > 0 ? Result(rows) : Message("101", "Wrong Username and Password");
+            return ResultOr101(rows, "Wrong Username and Password");
         }
 
         /// <summary>Records that the member with this phone is logged in (loggin_Status 1) on this device.</summary>

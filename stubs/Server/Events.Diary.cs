@@ -54,7 +54,7 @@ namespace Server
             var rows = Rows(@"SELECT b.booking_time, b.booking_date, b.client_name, b.client_address, b.shift_description, b.shift, b.description,
                    CAST(b.booking_id AS TEXT), c.name, b.category_id, b.qty
                    FROM bookings b LEFT JOIN categories c ON c.id = b.category_id WHERE b.mid = $1 ORDER BY b.booking_date, b.booking_time, b.booking_id", Number(q, "mid"));
-            return rows.Count > 0 ? Result(rows) : Message("101", "No Booking Found");
+            return ResultOr101(rows, "No Booking Found");
         }
 
         public static JObject PERTICULAREMOVE_BOOKINGDATE(JObject q)

@@ -70,9 +70,6 @@ namespace Server
               CASE WHEN EXISTS (SELECT 1 FROM devices d WHERE d.mid = m.mid AND d.loggin_status = 1) THEN '1' ELSE '0' END, m.image
             FROM members m WHERE m.mid <> $1";
 
-        /// <summary>The rows as result set 0, or 101 with the message when there are none.</summary>
-        static JObject ResultOr101(JArray rows, string none) => rows.Count > 0 ? Result(rows) : Message("101", none);
-
         static bool MemberExists(long mid) => Scalar("SELECT 1 FROM members WHERE mid = $1", mid) != null;
     }
 }

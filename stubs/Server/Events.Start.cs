@@ -20,14 +20,14 @@ namespace Server
         public static JObject GET_BANNER(JObject q)
         {
             var rows = Rows("SELECT id, title, image FROM banners ORDER BY id LIMIT 1");
-            return rows.Count > 0 ? Result(rows) : Message("101", "No Banner Found");
+            return ResultOr101(rows, "No Banner Found");
         }
 
         /// <summary>One row per notification: [text].</summary>
         public static JObject GET_NOTIFICATIONS(JObject q)
         {
             var rows = Rows("SELECT text FROM notifications ORDER BY id");
-            return rows.Count > 0 ? Result(rows) : Message("101", "No Notifications Found");
+            return ResultOr101(rows, "No Notifications Found");
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Server
         public static JObject STOLEN_ITEM_DATA(JObject q)
         {
             var rows = Rows("SELECT id, mid, name, description, sr_no, product_no FROM stolen_items WHERE mid = $1 ORDER BY id", Number(q, "mid"));
-            return rows.Count > 0 ? Result(rows) : Message("101", "No Stolen Found");
+            return ResultOr101(rows, "No Stolen Found");
         }
 
         // Items of any member whose serial contains the typed text (case-insensitive).
@@ -26,14 +26,14 @@ namespace Server
             var srNo = Text(q, "SrNo")?.Trim();
             var rows = string.IsNullOrEmpty(srNo) ? new JArray()
                 : Rows("SELECT id, mid, name, description, sr_no FROM stolen_items WHERE instr(lower(sr_no), lower($1)) > 0 ORDER BY id", srNo);
-            return rows.Count > 0 ? Result(rows) : Message("101", "No Stolen Found");
+            return ResultOr101(rows, "No Stolen Found");
         }
 
         public static JObject GET_EQUIPMENT_NAME(JObject q)
         {
             var rows = Rows(@"SELECT m.name, m.company_name, m.address, m.phone, m.website, m.email, s.description, s.sr_no, s.product_no
                    FROM stolen_items s LEFT JOIN members m ON m.mid = s.mid WHERE s.sr_no = $1 ORDER BY s.id LIMIT 1", Text(q, "SrNo")?.Trim());
-            return rows.Count > 0 ? Result(rows) : Message("101", "No Stolen Found");
+            return ResultOr101(rows, "No Stolen Found");
         }
 
         // [item name, location]: the location is the owner's address.
@@ -41,7 +41,7 @@ namespace Server
         {
             var rows = Rows("SELECT s.name, m.address FROM stolen_items s LEFT JOIN members m ON m.mid = s.mid WHERE s.sr_no = $1 ORDER BY s.id LIMIT 1",
                 Text(q, "equipment_id")?.Trim());
-            return rows.Count > 0 ? Result(rows) : Message("101", "No Stolen Found");
+            return ResultOr101(rows, "No Stolen Found");
         }
     }
 }

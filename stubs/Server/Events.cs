@@ -50,6 +50,9 @@ namespace Server
         /// <summary>{"r_code":"100","r_data":{"result":[set0, set1, ...]}}</summary>
         public static JObject Result(params JArray[] sets) => Reply("100", new JObject { ["result"] = new JArray(sets) });
 
+        /// <summary>The rows as result set 0, or 101 with the message when there are none.</summary>
+        static JObject ResultOr101(JArray rows, string none) => rows.Count > 0 ? Result(rows) : Message("101", none);
+
         /// <summary>{"r_code":code,"r_data":text}; "Success" with code 100 is what the app waits for after a change.</summary>
         public static JObject Message(string code, string text) => Reply(code, text);
 
