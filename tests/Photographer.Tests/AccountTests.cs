@@ -31,6 +31,28 @@ namespace Photographer.Tests
         }
 
         [Fact]
+        public void Start_ResumesTheLoginThisDeviceStored()
+        {
+            using (var app = new AppSession())
+            {
+                Assert.IsType<LogIn>(app.Top);
+                Assert.Null(app.Find<Xamarin.Forms.Entry>("txtMobileNo").Text);
+                Assert.Null(app.Find<Xamarin.Forms.Entry>("txtPassword").Text);
+                app.Register("9876543210");
+                app.LogIn("9876543210");
+                Assert.IsType<OnlinePage>(app.Top);
+                app.Top.Navigation.NavigationStack.OfType<LogIn>().Last().UpdateLoginStatus();
+                app.Run();
+                Assert.IsType<DashBoard>(app.Top);
+
+                app.Restart();
+                Assert.IsType<LogIn>(app.Top);
+                Assert.Equal("9876543210", app.Find<Xamarin.Forms.Entry>("txtMobileNo").Text);
+                Assert.Equal("secret", app.Find<Xamarin.Forms.Entry>("txtPassword").Text);
+            }
+        }
+
+        [Fact]
         public void LogIn_ChecksEmptyFieldsAndWrongPassword()
         {
             using (var app = new AppSession())

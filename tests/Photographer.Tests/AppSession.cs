@@ -52,11 +52,25 @@ namespace Photographer.Tests
                 Assert.True(clock.Elapsed < TimeSpan.FromSeconds(30), "the server did not start");
                 System.Threading.Thread.Sleep(50);
             }
+            ClearApp();
+            beforeStart?.Invoke(this);
+            Loop = Program.Boot(Phone);
+            Run();
+        }
+
+        /// <summary>The app's statics as a new process has them, App.RestUrl pointed at this server.</summary>
+        void ClearApp()
+        {
             foreach (var field in typeof(App).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => !f.IsInitOnly))
                 field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
             App.RestUrl = Url;
-            beforeStart?.Invoke(this);
-            Loop = Program.Boot(Phone);
+        }
+
+        /// <summary>Starts the app again on this device (a new process): new App(), whose root is a new Default.</summary>
+        public void Restart()
+        {
+            ClearApp();
+            new App();
             Run();
         }
 
