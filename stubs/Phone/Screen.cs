@@ -64,7 +64,7 @@ namespace Phone
                 case Editor editor: return $"{Named("editor")}: \"{editor.Text}\"{off}";
                 case Button button: return $"{Named("button")}: [{button.Text ?? button.Image?.File}]{off}";
                 case Picker picker:
-                    return $"{Named("picker")}" + (picker.Title == null ? "" : $" ({picker.Title})") + $": {string.Join(" | ", picker.Items)}; selected: {picker.SelectedItem ?? "none"}{off}";
+                    return $"{Named("picker")}" + (picker.Title == null ? "" : $" ({picker.Title})") + $": {string.Join(" | ", picker.Items)}; selected: {picker.Items.ElementAtOrDefault(picker.SelectedIndex) ?? "none"}{off}";
                 case Switch toggle: return $"{Named("switch")}: {(toggle.IsToggled ? "on" : "off")}{off}";
                 case DatePicker date: return $"{Named("date")}: {date.Date.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)}{off}";
                 case TimePicker time: return $"{Named("time")}: {time.Time:hh\\:mm}{off}";
@@ -115,8 +115,14 @@ namespace Phone
 
         // ---- the user's actions ----
 
-        /// <summary>Types into an entry or editor by name (an unnamed one by its kind, "entry"); with a row number, the one inside that list row.</summary>
-        public static void Type(string entry, string text, int row = 0) => Find<InputView>(entry, Row(row)).Text = text;
+        /// <summary>Taps into an entry or editor by name (an unnamed one by its kind, "entry"), which focuses it, and types;
+        /// with a row number, the one inside that list row.</summary>
+        public static void Type(string entry, string text, int row = 0)
+        {
+            var view = Find<InputView>(entry, Row(row));
+            view.Focus();
+            view.Text = text;
+        }
 
         static Element Row(int row) => row == 0 ? null : Rows(Everything(Top).OfType<ListView>().First())[row - 1];
 

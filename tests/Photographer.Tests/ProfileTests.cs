@@ -54,7 +54,6 @@ namespace Photographer.Tests
                 app.Type("txtAboutUs", "Weddings\nand events");
                 app.Phone.PhotoPicker = () => AppSession.Photo(2);
                 app.Tap("Image1");
-                app.Find<Entry>("txtPassword").Focus();
                 app.Type("txtPassword", "new-secret");
                 app.Type("txtRePassword", "typo");
                 app.Tap("btnEdit1");
