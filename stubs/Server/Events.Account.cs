@@ -23,13 +23,13 @@ namespace Server
             return Success();
         }
 
-        /// <summary>The F100 sign-up: brings its own otp, the about-us text, the categories ("catId-qty,...") and the device.</summary>
+        /// <summary>The F100 sign-up: the about-us text, the categories ("catId-qty,...") and the device.</summary>
         public static JObject REGISTER(JObject q)
         {
             var phone = PhoneOf(q, "phone");
             var refused = RegistrationRefused(phone, Text(q, "Image"));
             if (refused != null) return refused;
-            var otp = SendOtp(phone, OtpOf(q));
+            var otp = SendOtp(phone);
             var mid = AddMember(Text(q, "name"), Text(q, "company_name"), Text(q, "address"), Number(q, "state_id"), Text(q, "website"), Text(q, "email"),
                 phone, Text(q, "password"), Text(q, "AboutUs"), Text(q, "Image"), otp, Text(q, "payment_mode") ?? "0", Text(q, "transaction_ID") ?? "0", null);
             foreach (var item in (Text(q, "OfficeCategory") ?? "").Split(','))
@@ -41,7 +41,7 @@ namespace Server
             return Success();
         }
 
-        /// <summary>The F200 sign-up: other key names, no otp (the server makes and sends one), no categories, device or about-us.</summary>
+        /// <summary>The F200 sign-up: other key names, no categories, device or about-us.</summary>
         public static JObject REGISTRATION(JObject q)
         {
             var phone = PhoneOf(q, "Phone");
@@ -67,7 +67,7 @@ namespace Server
         {
             var phone = PhoneOf(q, "phone");
             if (MidOfPhone(phone) == null) return Message("101", "Mobile No Not Registered");
-            Exec("UPDATE members SET otp = $2 WHERE phone = $1", phone, SendOtp(phone, OtpOf(q)));
+            Exec("UPDATE members SET otp = $2 WHERE phone = $1", phone, SendOtp(phone));
             return Success();
         }
 
@@ -88,7 +88,7 @@ namespace Server
                 ? Success() : Message("101", "Mobile No Not Registered");
         }
 
-        /// <summary>Moves the member from OldMobNo to NewMobNo and sends the otp to the new number.</summary>
+        /// <summary>Moves the member from OldMobNo to NewMobNo and sends a new otp to the new number.</summary>
         public static JObject UPDATE_MOBNO(JObject q)
         {
             string oldPhone = PhoneOf(q, "OldMobNo"), newPhone = PhoneOf(q, "NewMobNo");
@@ -96,7 +96,7 @@ namespace Server
             if (mid == null) return Return(false, "Old Mobile No Not Registered");
             if (string.IsNullOrWhiteSpace(newPhone)) return Return(false, "Please Enter Mobile No");
             if (Scalar("SELECT 1 FROM members WHERE phone = $1 AND mid <> $2", newPhone, mid) != null) return Return(false, "Mobile No Already Registered");
-            Exec("UPDATE members SET phone = $2, otp = $3 WHERE mid = $1", mid, newPhone, SendOtp(newPhone, OtpOf(q)));
+            Exec("UPDATE members SET phone = $2, otp = $3 WHERE mid = $1", mid, newPhone, SendOtp(newPhone));
             return Return(true, "Success");
         }
 

@@ -73,10 +73,10 @@ namespace Server
         public static string Today() => DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
         public static string Now() => DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
 
-        /// <summary>"Sends" an OTP by SMS: prints it on the console. A request that brings none gets one made here.</summary>
-        public static int SendOtp(string phone, int? otp = null)
+        /// <summary>Makes an OTP here (never the app) and "sends" it by SMS: prints it on the console.</summary>
+        public static int SendOtp(string phone)
         {
-            var code = otp ?? random.Next(1000, 10000);
+            var code = random.Next(1000, 10000);
             Console.WriteLine($"SMS to {phone}: {code}");
             return code;
         }

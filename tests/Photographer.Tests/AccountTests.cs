@@ -31,6 +31,38 @@ namespace Photographer.Tests
         }
 
         [Fact]
+        public void Start_ServerDownOrFailingSaysSystemIsOffline()
+        {
+            using (var app = new AppSession(beforeStart: server => App.RestUrl = "http://127.0.0.1:1/"))
+            {
+                Assert.IsType<Default>(app.Top);
+                Assert.Contains("toast: system is offline", app.Phone.Log);
+            }
+            using (var app = new AppSession(beforeStart: server => server.Sql("DROP TABLE app_versions")))
+            {
+                Assert.IsType<Default>(app.Top);
+                Assert.Contains("toast: system is offline", app.Phone.Log);
+            }
+        }
+
+        [Fact]
+        public void LogIn_RefreshesItsBannerOnlyWhileShown()
+        {
+            using (var app = new AppSession())
+            {
+                var banner = app.Find<Xamarin.Forms.Image>("myLocalImage");
+                app.Tap("NEW USER");
+                app.Sql("UPDATE banners SET image = 'data:image/png;base64,' || '" + System.Convert.ToBase64String(System.IO.File.ReadAllBytes(AppSession.Photo(2))) + "'");
+                app.Loop.RunFor(System.TimeSpan.FromSeconds(7.5));
+                app.Run();
+                Assert.Equal("picture of 69 bytes", banner.Source.ToString());
+                Phone.Screen.Back();
+                app.Run();
+                Assert.Equal("picture of 70 bytes", banner.Source.ToString());
+            }
+        }
+
+        [Fact]
         public void Start_ResumesTheLoginThisDeviceStored()
         {
             using (var app = new AppSession())
@@ -144,6 +176,9 @@ namespace Photographer.Tests
                 Assert.Equal("Please Enter Correct Mobile No", app.Alert());
                 app.Type("txtMobileNo", "9876543210");
                 app.Tap("btnSubmit");
+                app.Type("txtOtp", "1");
+                app.Tap("Verify Verification Code");
+                Assert.Equal("Invalid Verification Code !!!", app.Alert());
                 app.Type("txtOtp", app.Otp("9876543210"));
                 app.Tap("Verify Verification Code");
                 Assert.Equal("Verification Successfully !!!", app.Alert());

@@ -68,7 +68,7 @@ namespace Photographer.Tests
         }
 
         [Fact]
-        public void Poll_ShowsAMessageFromTheOtherMemberOnce()
+        public void Poll_ShowsAMessageFromTheOtherMemberOnceAndStopsWhenTheChatIsLeft()
         {
             using (var app = TwoMembers(out var meera))
             {
@@ -80,6 +80,12 @@ namespace Photographer.Tests
                 app.Loop.RunFor(TimeSpan.FromSeconds(3.5));
                 app.Run();
                 Assert.Equal(new[] { "them: Yes, I am free" }, Messages(app));
+
+                Phone.Screen.Back();
+                Send(app, meera, App.Amid, "Call me");
+                app.Loop.RunFor(TimeSpan.FromSeconds(3.5));
+                app.Run();
+                Assert.Equal(0L, app.Sql("SELECT is_delivered FROM chats WHERE message = 'Call me'"));
             }
         }
 
@@ -93,10 +99,14 @@ namespace Photographer.Tests
                 Assert.Single(Messages(app));
                 app.Tap("Clear All Chat");
                 Assert.Empty(Messages(app));
+                Send(app, meera, App.Amid, "Are you there?");
+                app.Loop.RunFor(TimeSpan.FromSeconds(3.5));
+                app.Run();
+                Assert.Equal(new[] { "them: Are you there?" }, Messages(app));
                 Phone.Screen.Back();
                 app.Run();
                 app.Tap("Chat.png");
-                Assert.Empty(Messages(app));
+                Assert.Equal(new[] { "them: Are you there?" }, Messages(app));
             }
         }
 

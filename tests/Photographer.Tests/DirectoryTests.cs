@@ -41,6 +41,7 @@ namespace Photographer.Tests
                 app.Register("9000000002", name: "Meera Shah", category: "Videographer", state: "Gujarat", address: "CG Road, Ahmedabad");
                 app.Register("9000000003", name: "Arjun Rao", category: "Videographer", state: "Karnataka", address: "Brigade Road, Bengaluru");
                 app.OpenDashboardAs("9876543210");
+                app.Sql("DELETE FROM states WHERE id = 1; DELETE FROM categories WHERE id = 1"); // ids now differ from picker positions
                 app.Tap("Directory");
                 app.Tap("btnFilterDir");
                 app.Pick("PCategory", "Videographer");
@@ -164,6 +165,15 @@ namespace Photographer.Tests
                 app.TapRow(12);
                 Assert.IsType<CalenderDetails>(app.Top);
                 Assert.Equal(new[] { "Morning", "Evening" }, Phone.Screen.Rows(app.Find<ListView>("BookShiftList")).Select(c => ((BookingDateCal)c.BindingContext).Shift));
+
+                Phone.Screen.Back();
+                app.Sql("DROP TABLE bookings"); // the server now fails to answer
+                var other = today.Month == 2 ? 3 : 2;
+                app.Pick("PMonth", app.Find<Picker>("PMonth").Items[other - 1]);
+                app.Tap("btnLoad");
+                days = Phone.Screen.Rows(app.Find<ListView>("calender")).Select(c => (EventSchedule)c.BindingContext).ToList();
+                Assert.Equal(DateTime.DaysInMonth(today.Year, other), days.Count);
+                Assert.All(days, d => Assert.Equal("0", d.UnBooked));
             }
         }
     }

@@ -18,7 +18,7 @@ namespace Photographer.Tests
         }
 
         [Fact]
-        public void PaymentInfo_StoresTheModeAndOpensItsPage()
+        public void PaymentInfo_StoresTheModeAndOpensItsPage_AgainAfterAFailedReply()
         {
             using (var app = new AppSession())
             {
@@ -35,8 +35,12 @@ namespace Photographer.Tests
                 Assert.Equal("Paytm", app.Sql("SELECT payment_mode FROM members"));
 
                 Phone.Screen.Back();
-                App.Mob = "9876543210";
+                app.Sql("ALTER TABLE members RENAME TO members_away"); // the server fails to answer
                 app.Pick("PPayMode", "Cash");
+                app.Tap("btnPayNow");
+                app.Alert("Yes");
+                Assert.Equal("SQLite Error 1: 'no such table: members'.", app.Alert());
+                app.Sql("ALTER TABLE members_away RENAME TO members");
                 app.Tap("btnPayNow");
                 app.Alert("Yes");
                 Assert.IsType<Cash>(app.Top);
@@ -101,6 +105,21 @@ namespace Photographer.Tests
                 Open(app, new MyCalender(meera));
                 var calendar = Assert.IsType<SfCalendar>(((ContentPage)app.Top).Content);
                 Assert.Equal(new[] { 12, 14, 20 }.Select(d => new DateTime(DateTime.Today.Year, DateTime.Today.Month, d)), calendar.BlackoutDates);
+                Assert.Equal(ViewMode.YearView, calendar.ViewMode);
+                Assert.True(calendar.MaxDate > DateTime.Today);
+            }
+        }
+
+        [Fact]
+        public void Calender_BlacksOutTheBookedDatesOfTheMember()
+        {
+            using (var app = new AppSession())
+            {
+                App.Umid = WithBookings(app);
+                Open(app, new Calender());
+                var calendar = Assert.IsType<SfCalendar>(((ContentPage)app.Top).Content);
+                Assert.Equal(new[] { 12, 14, 20 }.Select(d => new DateTime(DateTime.Today.Year, DateTime.Today.Month, d)), calendar.BlackoutDates);
+                Assert.True(calendar.MaxDate > calendar.MinDate);
             }
         }
     }

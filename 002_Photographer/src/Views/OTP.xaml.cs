@@ -175,6 +175,10 @@ namespace Photographer.Views
 
                             await Navigation.PushAsync(new SetPassword());
                         }
+                        else
+                        {
+                            await DisplayAlert("Alert", (data["result"]).ToString(), "Ok");
+                        }
                     }
                     else
                     {
@@ -226,7 +230,6 @@ namespace Photographer.Views
                 job["srvcID"] = "F100";
                 job["eventID"] = "VERIFY_NUMBER";
                 job["phone"] = App.Mob;
-                job["otp"] = GenerateRandomNo();
                 CallService("RESENDMOB_CODE", job);
             }
             catch (Exception)

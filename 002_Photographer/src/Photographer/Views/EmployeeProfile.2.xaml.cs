@@ -111,7 +111,7 @@ namespace Photographer.Views
         /// <param name="e"></param>
         private void PState_SelectedIndexChanged(object sender, EventArgs e)
         {
-            StateId = PState.SelectedIndex + 1;
+            StateId = ((States)PState.SelectedItem).state_id;
         }
 
         // link to url

@@ -53,7 +53,6 @@ namespace Photographer.Views
 						{
 							["srvcID"] = "F100",
 							["eventID"] = "VERIFY_NUMBER",
-							["otp"] = GenerateRandomNo(),
 							["phone"] = txtMobileNo.Text
 						};
 						_ = CallService(job);

@@ -68,7 +68,6 @@ namespace Photographer.Views
                     }
                     
                     
-                    values["otp"] = GenerateRandomNo();
                     values["payment_mode"] = "0";
                     values["status"] = "0";
                     values["transaction_ID"] = "0";

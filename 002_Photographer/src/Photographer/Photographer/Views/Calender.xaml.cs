@@ -24,12 +24,13 @@ namespace Photographer.Views
 			IsBusy = false;
             calendar = new SfCalendar();
 			calendar.MinDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
-			calendar.MaxDate = new DateTime(2025, 04, 01);
+			calendar.MaxDate = new DateTime(DateTime.Now.Year + 6, 04, 01);
 			MonthLabelSettings s = new MonthLabelSettings();
 			s.DateFormat = "dd";
 			s.DayLabelSize = 10;
 			s.DayFormat = "EEE";
 			s.DayLabelSize = 12;
+			calendar.MonthViewSettings = new MonthViewSettings { MonthLabelSettings = s };
 			this.Content = calendar;
 			Init();
 		}
@@ -104,7 +105,7 @@ namespace Photographer.Views
                     }
                     if (bookingDates.Count > 0)
                     {
-                        IsBusy = true;
+                        calendar.BlackoutDates = bookingDates.Select(b => b.Date).ToList();
                     }
                         
                 }

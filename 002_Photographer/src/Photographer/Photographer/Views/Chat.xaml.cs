@@ -24,6 +24,7 @@ namespace Photographer.Views
 
         List<ChatList> fcl;
         public string username;
+        object showing = new object(); // this showing of the page: the poll started in it runs until the page disappears
         public Chat(string name)
         {
 
@@ -55,6 +56,7 @@ namespace Photographer.Views
             job["mid"] = App.Amid;
             job["to_from_id"] = App.Umid;
             CallService("UPDATE_CLEARCHAT", job);
+            fcl.Clear();
             lstMsg.ItemsSource = "";
         }
         public void InitStatus()
@@ -79,11 +81,13 @@ namespace Photographer.Views
         {
             try
             {
+                var started = showing;
                 System.Threading.Tasks.Task.Run(() =>
                 {
 
                     Device.StartTimer(TimeSpan.FromSeconds(3), () =>
                     {
+                        if (started != showing) return false;
 
                         Device.BeginInvokeOnMainThread(() =>
                         {
@@ -99,6 +103,20 @@ namespace Photographer.Views
             {
                 Toast.MakeText(Android.App.Application.Context, "system is offline", ToastLength.Long).Show();
             }
+        }
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            if (showing == null)
+            {
+                showing = new object();
+                Init();
+            }
+        }
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            showing = null;
         }
         protected override bool OnBackButtonPressed()
         {

@@ -88,7 +88,7 @@ namespace Photographer.Views
             }
             catch (Exception ex)
             {
-
+                Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Short).Show();
             }
         }
 
@@ -193,7 +193,7 @@ namespace Photographer.Views
             }
             catch (Exception ex)
             {
-
+                Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Short).Show();
             }
         }
 

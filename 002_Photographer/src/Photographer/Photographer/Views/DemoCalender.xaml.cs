@@ -168,7 +168,9 @@ namespace Photographer.Views
                     else
                     {
                         bookingDates.Add(new Models.BookingDateCal { BookQty = "0", RemaingQty = "0" });
-                        BindEvent(DateTime.Now);
+                        mnth = PMonth.SelectedIndex + 1;
+                        TotalQty = 0;
+                        BindEvent(Convert.ToDateTime("1/" + mnth + "/" + PYear.SelectedItem));
                     }
 
 

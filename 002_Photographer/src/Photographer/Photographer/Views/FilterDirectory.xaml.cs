@@ -134,12 +134,12 @@ namespace Photographer.Views
 
         private void PState_SelectedIndexChanged(object sender, EventArgs e)
         {
-            StateId = PState.SelectedIndex;
+            StateId = ((States)PState.SelectedItem).state_id;
         }
 
         private void PCategory_SelectedIndexChanged(object sender, EventArgs e)
         {
-            CategoryId = PCategory.SelectedIndex;
+            CategoryId = ((OfficeCategoryList)PCategory.SelectedItem).Id;
         }
     }
 

@@ -23,6 +23,7 @@ namespace Photographer
         public bool chckTime;
         public string No = "";
         public int SrNo;
+        object showing = new object(); // this showing of the page: the timers started in it run until the page disappears
         public LogIn()
         {
 
@@ -111,8 +112,10 @@ namespace Photographer
             try
             {
                 tomovetoLF1();
+                var started = showing;
                 Device.StartTimer(TimeSpan.FromSeconds(14), delegate
                 {
+                    if (started != showing) return false;
                     LatestNotificatins.IsVisible = true;
                     if ((LatestNotificatins1.TranslationX == LatestNotificatins.TranslationX) || (LatestNotificatins1.TranslationY == LatestNotificatins.TranslationY))
                     {
@@ -131,6 +134,7 @@ namespace Photographer
                 Device.StartTimer(TimeSpan.FromSeconds(18), delegate
 
                 {
+                    if (started != showing) return false;
                     if ((LatestNotificatins1.TranslationX == LatestNotificatins.TranslationX) || (LatestNotificatins1.TranslationY == LatestNotificatins.TranslationY))
                     {
                         LatestNotificatins1.IsVisible = false;
@@ -145,6 +149,7 @@ namespace Photographer
                 });
                 Device.StartTimer(TimeSpan.FromSeconds(10), () =>
                 {
+                    if (started != showing) return false;
                     Device.BeginInvokeOnMainThread(InitNotifications);
 
                     return true;
@@ -161,9 +166,11 @@ namespace Photographer
             try
             {
                 InitBanner();
+                var started = showing;
 
                 Device.StartTimer(TimeSpan.FromSeconds(7), () =>
                 {
+                    if (started != showing) return false;
 
                     Device.BeginInvokeOnMainThread(DisplayImage);
 
@@ -181,6 +188,21 @@ namespace Photographer
         public void DisplayImage()
         {
             InitBanner();
+        }
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            if (showing == null)
+            {
+                showing = new object();
+                InitNoti();
+                Init();
+            }
+        }
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            showing = null;
         }
         private void btnSearch_Clicked(object sender, EventArgs e)
         {

@@ -68,7 +68,6 @@ namespace Photographer.Views
                     Job["srvcID"] = "F100";
                     Job["eventID"] = "UPDATE_MOBNO";
                     Job["OldMobNo"] = App.Mob;
-                    Job["otp"] = GenerateRandomNo();
                     Job["NewMobNo"] = txtMobileNo.Text;
                     CallService(Job);
                 }

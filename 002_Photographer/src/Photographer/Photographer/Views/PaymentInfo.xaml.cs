@@ -89,6 +89,7 @@ namespace Photographer.Views
                 {
                     if (job["r_code"].ToString() == "100")
                     {
+                        App.Mob = "";
                         await Navigation.PushAsync(new Cash());
                     }
                     else
@@ -111,10 +112,6 @@ namespace Photographer.Views
             catch (Exception)
             {
                 Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
-            }
-            finally
-            {
-                App.Mob = "";
             }
         }
         async void btnBack_Clicked(object sender, EventArgs e)

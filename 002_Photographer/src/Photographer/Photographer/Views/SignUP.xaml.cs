@@ -204,7 +204,7 @@ namespace Photographer.Views
                 JObject job = new JObject();
                 job["srvcID"] = "F200";
                 job["eventID"] = "REGISTRATION";
-                job["CompanyName"] = txtCompanyName.Text.Trim();
+                job["CompanyName"] = txtCompanyName.Text?.Trim();
                 job["CompanyAddr"] = txtCompanyadd.Text.Trim();
                 job["State"] = StateId;
                 job["Website"] = txtWebsite.Text;
@@ -224,11 +224,20 @@ namespace Photographer.Views
                 var httpContent = new StringContent(dev.ToString(), Encoding.UTF8, "text/json");
                 HttpResponseMessage response = new HttpResponseMessage();
                 string result = "";
-                using (var httpClient = new HttpClient())
+                try
                 {
-                    httpClient.BaseAddress = new Uri(App.RestUrl);
-                    response = httpClient.PostAsync(string.Format(App.RestUrl), httpContent).Result;
-                    result = response.Content.ReadAsStringAsync().Result;
+                    using (var httpClient = new HttpClient())
+                    {
+                        httpClient.BaseAddress = new Uri(App.RestUrl);
+                        response = await httpClient.PostAsync(string.Format(App.RestUrl), httpContent);
+                        result = await response.Content.ReadAsStringAsync();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    activityIndicator.IsVisible = false;
+                    Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+                    return;
                 }
 
                 OnDataReceived("Registraion", result);
@@ -381,7 +390,7 @@ namespace Photographer.Views
         private void PState_SelectedIndexChanged(object sender, EventArgs e)
         {
             dispState.IsVisible = true;
-            StateId = PState.SelectedIndex + 1;
+            StateId = ((States)PState.SelectedItem).state_id;
         }
 
         private  async void TapGestureRecognizer_Tapped(object sender, EventArgs e)

@@ -35,7 +35,7 @@ namespace Photographer.Views
 				var Calender = new Syncfusion.SfCalendar.XForms.SfCalendar();
 				Content = Calender;
 				Calender.MinDate = new DateTime(2014, 04, 01);
-				Calender.MaxDate = new DateTime(2025, 04, 01);
+				Calender.MaxDate = new DateTime(DateTime.Now.Year + 6, 04, 01);
 				Content = Calender;
 				var monthLabelSettings = new Syncfusion.SfCalendar.XForms.MonthLabelSettings()
 				{
@@ -145,7 +145,7 @@ namespace Photographer.Views
 						bookingDates.Add(_d);
 					}
 
-					var Calender = new Syncfusion.SfCalendar.XForms.SfCalendar();
+					var Calender = (Syncfusion.SfCalendar.XForms.SfCalendar)Content;
 
 					List<DateTime> dateTimes = new List<DateTime>();
 
