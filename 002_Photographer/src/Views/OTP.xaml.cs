@@ -210,14 +210,14 @@ namespace Photographer.Views
 
         public int GenerateRandomNo()
         {
-            int _min = 0000;
+            int _min = 1000;
             int _max = 9999;
             byte[] bytes = new byte[4];
             using (var rng = RandomNumberGenerator.Create())
             {
                 rng.GetBytes(bytes);
             }
-            return _min + (int)(BitConverter.ToUInt32(bytes, 0) % (uint)(_max - _min));
+            return _min + (int)(BitConverter.ToUInt32(bytes, 0) % (uint)(_max - _min + 1));
         }
 
 

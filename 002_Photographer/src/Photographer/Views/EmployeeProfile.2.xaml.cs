@@ -88,8 +88,8 @@ namespace Photographer.Views
                 var file = await Plugin.Media.CrossMedia.Current.PickPhotoAsync(option);
                 if (file == null)
                     return;
-                var myimage = file.GetStream();
-                ImageBase64 = StreamToBase64String(myimage);
+                using (var myimage = file.GetStream())
+                    ImageBase64 = StreamToBase64String(myimage);
                 var printbasestring = ImageBase64.Length;
 
                 Image1.Source = ImageSource.FromStream(() =>

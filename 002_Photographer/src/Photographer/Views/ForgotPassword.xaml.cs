@@ -27,13 +27,13 @@ namespace Photographer.Views
 		}
 		public int GenerateRandomNo()
 		{
-			int _min = 0000;
+			int _min = 1000;
 			int _max = 9999;
 			using (var _rdm = RandomNumberGenerator.Create())
 			{
 				byte[] bytes = new byte[4];
 				_rdm.GetBytes(bytes);
-				return _min + (int)(BitConverter.ToUInt32(bytes, 0) % (uint)(_max - _min));
+				return _min + (int)(BitConverter.ToUInt32(bytes, 0) % (uint)(_max - _min + 1));
 			}
 		}
 		private async void btnSubmit_Clicked(object sender, EventArgs e)

@@ -65,7 +65,7 @@ namespace Photographer.Views
             }
             catch (Exception ex)
             {
-
+                Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
             }
         }
         // The responses are sent back to this function in would be a JSON string. Cast them into a JObject.

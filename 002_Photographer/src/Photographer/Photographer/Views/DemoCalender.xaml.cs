@@ -95,6 +95,8 @@ namespace Photographer.Views
                 }
                 catch (Exception ex)
                 {
+                    Process.IsRunning = false;
+                    Process.IsVisible = false;
                     Toast.MakeText(Android.App.Application.Context, "system is offline", ToastLength.Long).Show();
                 }
             }

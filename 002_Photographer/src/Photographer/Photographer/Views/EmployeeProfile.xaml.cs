@@ -91,7 +91,7 @@ namespace Photographer.Views
                         
                         txtAboutUs1.Text = netText;
                         txtPassword.Text = js[9].ToString();
-                        StateId = int.Parse(js[6].ToString());
+                        if (!string.IsNullOrWhiteSpace(js[6].ToString())) StateId = int.Parse(js[6].ToString());
                     }
                 }
 

@@ -46,6 +46,8 @@ namespace Photographer.Views
 
             if (!App.CheckConnection())
             {
+                Process.IsRunning = false;
+                Process.IsVisible = false;
                 Toast.MakeText(Android.App.Application.Context, "system is offline", ToastLength.Long).Show();
                 return;
             }
@@ -64,6 +66,8 @@ namespace Photographer.Views
             }
             catch (Exception ex)
             {
+                Process.IsRunning = false;
+                Process.IsVisible = false;
                 Toast.MakeText(Android.App.Application.Context, "system is offline", ToastLength.Long).Show();
             }
         }

@@ -132,10 +132,10 @@ namespace Photographer.Views
         }
         public int GenerateRandomNo()
         {
-            int _min = 0000;
+            int _min = 1000;
             int _max = 9999;
             Random _rdm = new Random();
-            return _rdm.Next(_min, _max);
+            return _rdm.Next(_min, _max + 1);
         }
         public static string StreamToBase64String(Stream input)
         {

@@ -168,6 +168,8 @@ namespace Photographer.Views
             }
             catch (Exception ex)
             {
+                Process.IsRunning = false;
+                Process.IsVisible = false;
                 Toast.MakeText(Android.App.Application.Context, "System is Offline", ToastLength.Long).Show();
             }
         }
