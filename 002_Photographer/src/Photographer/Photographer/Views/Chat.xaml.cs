@@ -389,6 +389,8 @@ namespace Photographer.Views
             }
             catch
             {
+                Process.IsRunning = false;
+                Process.IsVisible = false;
             }
 
         }

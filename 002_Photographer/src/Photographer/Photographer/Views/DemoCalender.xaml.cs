@@ -211,7 +211,7 @@ namespace Photographer.Views
 
                 }
             }
-            catch (Exception ex) { Toast.MakeText(Android.App.Application.Context, "system is offline", ToastLength.Long).Show(); }
+            catch (Exception ex) { Process.IsRunning = Process.IsVisible = false; Toast.MakeText(Android.App.Application.Context, "system is offline", ToastLength.Long).Show(); }
 
         }
 

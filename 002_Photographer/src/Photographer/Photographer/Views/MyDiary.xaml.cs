@@ -56,6 +56,7 @@ namespace Photographer.Views
                     lstBooking = App.GetBookingList;
                     dtDate.MinimumDate = new DateTime(App.BookingDate.Year, App.BookingDate.Month, App.BookingDate.Day);
                     dtDate.Date = new DateTime(App.BookingDate.Year, App.BookingDate.Month, App.BookingDate.Day);
+                    dtTime.Time = lstBooking[0].Time.TimeOfDay;
                     SrNo = lstBooking[0].Id;
 
                     dtDate.TextColor = Color.Black;
@@ -237,7 +238,7 @@ namespace Photographer.Views
                             string shiftType = "";
                             try
                             {
-                                shiftType = PShowCalender.SelectedItem.ToString();
+                                shiftType = PShowCalender.SelectedItem.ToString() != "None" ? PShowCalender.SelectedItem.ToString() : "";
                             }
                             catch (Exception)
                             {

@@ -48,14 +48,14 @@ namespace Photographer.Views
 
         public int GenerateRandomNo()
         {
-            int _min = 0000;
+            int _min = 1000;
             int _max = 9999;
             byte[] _bytes = new byte[4];
             using (RandomNumberGenerator _rdm = RandomNumberGenerator.Create())
             {
                 _rdm.GetBytes(_bytes);
             }
-            return _min + (int)(BitConverter.ToUInt32(_bytes, 0) % (uint)(_max - _min));
+            return _min + (int)(BitConverter.ToUInt32(_bytes, 0) % (uint)(_max - _min + 1));
         }
 
         private async void btnChangeMobNo_Clicked(object sender, System.EventArgs e)

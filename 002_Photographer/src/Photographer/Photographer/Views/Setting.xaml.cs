@@ -88,6 +88,11 @@ namespace Photographer.Views
                     if (MyObject["r_code"].ToString() == "100")
                     {
                     }
+                    else
+                    {
+                        await DisplayAlert("Alert", MyObject["r_data"].ToString(), "OK");
+                        InitSettings();
+                    }
                 }
                 if (CallingPageId == "Get_Settings")
                 {

@@ -133,7 +133,7 @@ namespace Photographer.Views
         //Clear Text
         public void Clear()
         {
-            txtTitle.Text = txtDesc.Text = "";
+            txtTitle.Text = txtDesc.Text = txtSrNo.Text = txtProducNo.Text = "";
         }
 
         //BtnSave Click
