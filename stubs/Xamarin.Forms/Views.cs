@@ -272,7 +272,6 @@ namespace Xamarin.Forms
             get => selectedIndex;
             set
             {
-                value = Math.Max(-1, Math.Min(value, Items.Count - 1));
                 if (selectedIndex == value) return;
                 selectedIndex = value;
                 UpdateSelectedItem();

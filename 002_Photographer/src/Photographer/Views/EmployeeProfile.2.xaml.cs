@@ -111,7 +111,7 @@ namespace Photographer.Views
         /// <param name="e"></param>
         private void PState_SelectedIndexChanged(object sender, EventArgs e)
         {
-            StateId = ((States)PState.SelectedItem).state_id;
+            StateId = PState.SelectedIndex + 1;
         }
 
         // link to url
