@@ -416,8 +416,8 @@ namespace Photographer.Views
 
                     return;
                 }
-                var stream = file.GetStream();
-                ImageBase64 = SignUP.StreamToBase64String(stream);
+                using (var stream = file.GetStream())
+                    ImageBase64 = SignUP.StreamToBase64String(stream);
                 int length = ImageBase64.Length;
 
                 Image1.Source = ImageSource.FromStream(() => file.GetStream());

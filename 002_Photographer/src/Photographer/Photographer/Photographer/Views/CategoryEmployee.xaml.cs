@@ -118,6 +118,8 @@ namespace Photographer.Views
             }
             catch (Exception ex)
             {
+                Process.IsRunning = false;
+                Process.IsVisible = false;
                 Toast.MakeText(Android.App.Application.Context, "system is offline", ToastLength.Long).Show();
             }
 
