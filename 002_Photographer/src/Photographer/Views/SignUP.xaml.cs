@@ -1,83 +1,450 @@
-using Android.Widget;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
+using System.Net.Http;
 using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Photographer.Models;
+using Photographer.ViewModel;
+using Plugin.DeviceInfo;
+using Plugin.Media;
+using Plugin.Media.Abstractions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
+
 namespace Photographer.Views
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SignUP : ContentPage
     {
+        OfficeCategoryViewModel vm;
+        DeviceViewModel dvm;
+        StringBuilder sbCategory;
+        StringBuilder sbDevice;
+        public string ImageBase64;
+        List<OfficeCategoryList> ofcList;
+        List<States> StatesList;
+        public int StateId;
+        OfficeCategoryList ofc;
+        public SignUP()
+	    {
+            try
+            {
+                getDeviceInfo();
+                vm = new OfficeCategoryViewModel();
+                ofcList = new List<OfficeCategoryList>();
+                ofc = new OfficeCategoryList();
+                InitializeComponent();
+                InitMasters();
+                txtCompanyName.Completed += (sender, e) => { txtname.Focus(); };
+                txtname.Completed += (sender, e) => { txtCompanyadd.Focus(); };
+                txtCompanyadd.Completed += (sender, e) => { txtWebsite.Focus(); };
+                txtWebsite.Completed += (sender, e) => { txtEmail.Focus(); };
+                txtEmail.Completed += (sender, e) => {
+                    var email = (string)txtEmail.Text;
 
+                    if (!string.IsNullOrWhiteSpace(txtEmail.Text))
+                    {
+                        Regex r = new Regex(@"^([\w\.\-\+]+)@([\w\-]+)((\.(\w){2,3})+)$");
 
-        async void OnButtonClicked(object sender, EventArgs args)
+                        if (r.Match(email).Success)
+                            txtPhone.Focus();
+                        else
+                        {
+                            DisplayAlert("Alert", "Invalid Email Id", "OK");
+                            txtEmail.Focus();
+                        }
+                    }
+
+                };
+                txtPhone.Completed += (sender, e) => {
+                    if (!string.IsNullOrWhiteSpace(txtPhone.Text))
+                    {
+                        if (txtPhone.Text.Length != 10)
+                        {
+                            DisplayAlert("Alert", "Enter Valid Phone No", "OK");
+                            return;
+                        }
+                        else
+                            txtPassword.Focus();
+                    }
+                };
+                
+            }
+            catch (Exception ex)
+            {
+                Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+            }
+           
+
+        }
+
+        private void getDeviceInfo()
+        {
+            App.DeviceID = CrossDeviceInfo.Current.Id;
+        }
+        public void InitMasters()
         {
             try
             {
-                if (IsValid())
+                JObject job = new JObject();
+                job["srvcID"] = "F200";
+                job["eventID"] = "GET_MASTERS";
+                CallService("BindMasters", job);
+            }
+            catch (Exception ex)
+            {
+                Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+            }
+          
+        }
+        public bool IsValid()
+        {
+            
+            try
+            {
+                if (string.IsNullOrWhiteSpace(txtname.Text) || string.IsNullOrWhiteSpace(txtCompanyadd.Text) ||
+                  string.IsNullOrWhiteSpace(txtPhone.Text) || ofcList.Count == 0 || string.IsNullOrWhiteSpace(txtPassword.Text) ||
+                  string.IsNullOrWhiteSpace(txtRePassword.Text))
                 {
-                    activityIndicator.IsVisible = true;
-                    dynamic values = new JObject();
 
-                    sbCategory = new StringBuilder("");
-                    sbDevice = new StringBuilder("");
+                    DisplayAlert("Alert", "Please Fill Mandatory Fields", "OK");
+                    return false;
+                }
+                if (txtPassword.Text != txtRePassword.Text)
+                {
+                    DisplayAlert("Error", "Password Doesn't Match Please Try Again", "OK");
+                    txtPassword.Focus();
+                    return false;
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+                return false;
+            }
+        }
+        public int GenerateRandomNo()
+        {
+            int _min = 1000;
+            int _max = 9999;
+            Random _rdm = new Random();
+            return _rdm.Next(_min, _max + 1);
+        }
+        public static string StreamToBase64String(Stream input)
+        {
+            using (var ms = new MemoryStream())
+            {
+                input.CopyTo(ms);
+                return System.Convert.ToBase64String(ms.ToArray());
+            }
+        }
+        
+        public void displayTextName(object sender, FocusEventArgs e)
+        {
+            disCompanyName.IsVisible = true;
+        }
+        public void displayTextName1(object sender, FocusEventArgs e)
+        {
+            dispName.IsVisible = true;
+        }
+        public void displayTextName2(object sender, FocusEventArgs e)
+        {
+            dispWeb.IsVisible = true;
+        }
+        public void displayTextName3(object sender, FocusEventArgs e)
+        {
+            dispEmail.IsVisible = true;
+        }
+        public void displayTextName4(object sender, FocusEventArgs e)
+        {
+            dispPhone.IsVisible = true;
+        }
+        public void displayTextName5(object sender, FocusEventArgs e)
+        {
+            dispPassword.IsVisible = true;
+        }
+        public void displayTextName6(object sender, FocusEventArgs e)
+        {
+            dispRepassword.IsVisible = true;
+        }
+        private async void btnPayNow_Clicked(object sender, EventArgs e)
+        {
+            if (IsValid())
+            {
+                if (ofcList.Count == 0)
+                {
+                    await DisplayAlert("Alert", "Please Add Category", "Ok");
+                    return;
 
-                   
-                    values["srvcID"] = "F100";
-                   
-                        values["eventID"] = "REGISTER";
-                   
-                    values["name"] = txtname.Text != "" ? txtname.Text : "" ;
-                   
-                   
-                        values["company_name"] = txtCompanyName.Text != "" ? txtCompanyName.Text : "";
-                  
-                  
-                        values["address"] = txtCompanyadd.Text != "" ? txtCompanyadd.Text : "";
-                    
-                        values["state_id"] = StateId.ToString();
-                  
-                  
-                        values["website"] = txtWebsite.Text != "" ? txtWebsite.Text : "";
-                   
-                    values["email"] = txtEmail.Text != "" ? txtEmail.Text : "";                   
-                    values["phone"] = txtPhone.Text != "" ? txtPhone.Text : "";
-                    values["AboutUs"] = txtAboutUs.Text != "" ? txtAboutUs.Text : "";
-                    values["deviceID"] = App.DeviceID;
-                    values["loggin_Status"] = 0;
-                    values["Image"] = ImageBase64;
-                    App.Mob = txtPhone.Text;
-                    values["password"] = txtPassword.Text;
-                    if (ofcList.Count > 0)
+                }
+                if (PState.SelectedItem == null)
+                {
+                    await DisplayAlert("Alert", "Select State", "Ok");
+                    return;
+                }
+
+                if (ImageBase64 == null)
+                {
+                    await DisplayAlert("Alert", "Select image", "Ok");
+                    return;
+                }
+                if(ImageBase64.Length <= 10)
+                {
+                    await DisplayAlert("Alert", "Select image", "Ok");
+                    return;
+                }
+                activityIndicator.IsVisible = true;
+                JObject job = new JObject();
+                job["srvcID"] = "F200";
+                job["eventID"] = "REGISTRATION";
+                job["CompanyName"] = txtCompanyName.Text?.Trim();
+                job["CompanyAddr"] = txtCompanyadd.Text.Trim();
+                job["State"] = StateId;
+                job["Website"] = txtWebsite.Text;
+                job["Email"] = txtEmail.Text;
+                job["photo"] = ImageBase64;
+                job["Phone"] = txtPhone.Text;
+                job["Password"] = txtPassword.Text;
+                job["SignupID"] = 7;
+                job["OwnerName"] = txtname.Text;
+                JObject dev = new JObject();
+                JArray jarr = new JArray();
+
+                dev.Merge(job);
+                dev.Merge(ofc);
+                string Jsonbody = JsonConvert.SerializeObject(dev);
+                jarr.Add(dev);
+                var httpContent = new StringContent(dev.ToString(), Encoding.UTF8, "text/json");
+                HttpResponseMessage response = new HttpResponseMessage();
+                string result = "";
+                try
+                {
+                    using (var httpClient = new HttpClient())
                     {
-                        for (int i = 0; i < ofcList.Count; i++)
+                        httpClient.BaseAddress = new Uri(App.RestUrl);
+                        response = await httpClient.PostAsync(string.Format(App.RestUrl), httpContent);
+                        result = await response.Content.ReadAsStringAsync();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    activityIndicator.IsVisible = false;
+                    Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+                    return;
+                }
+
+                OnDataReceived("Registraion", result);
+            }
+        }
+        public async Task CallService(string CallingPageId, JObject job)
+        {
+            if (!App.CheckConnection())
+            {
+                Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+                return;
+            }
+            try
+            {
+                string Jsonbody = JsonConvert.SerializeObject(job);
+                var httpContent = new StringContent(Jsonbody, Encoding.UTF8, "text/json");
+
+
+                HttpClient _client = new HttpClient();
+                _client.BaseAddress = new Uri(App.RestUrl);
+                HttpResponseMessage response = await _client.PostAsync(string.Format(App.RestUrl), httpContent);
+                string result = response.Content.ReadAsStringAsync().Result;
+                OnDataReceived(CallingPageId, result);
+            }
+            catch (Exception ex)
+            {
+                Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+            }
+        }
+        public async void OnDataReceived(string CallingPageId, object oj)
+        {
+            try
+            {
+                activityIndicator.IsVisible = false;
+                JObject job = JObject.Parse(oj.ToString());
+                if (CallingPageId == "BindMasters")
+                {
+                    if (job["r_code"].ToString() == "100")
+                    {
+                        List<OfficeCategoryList> li = new List<OfficeCategoryList>();
+                        var values = JObject.Parse(job["r_data"].ToString())["result"][0].ToArray();
+                        if (values.Count() > 0)
                         {
-                            sbCategory.Append(ofcList[i].Id + "-" + ofcList[i].Qty + ",");
+                            for (int i = 0; i < values.Count(); i++)
+                            {
+
+                                var arr = values[i].ToArray();
+                                li.Add(new OfficeCategoryList()
+                                {
+                                    Id = int.Parse(arr[0].ToString()),
+                                    CategoryName = arr[1].ToString()
+                                });
+                            }
+                            Category.ItemsSource = li;
+                            App.GetOfcCatList = li;
+                            
                         }
-                        var w = sbCategory.Remove(sbCategory.Length - 1, 1).ToString();
-                        values["OfficeCategory"] = w;
+
+                        List<States> StatesLi = new List<States>();
+                        var StateValues = JObject.Parse(job["r_data"].ToString())["result"][1].ToArray();
+                        if (StateValues.Count() > 0)
+                        {
+                            for (int i = 0; i < StateValues.Count(); i++)
+                            {
+
+                                var arr = StateValues[i].ToArray();
+                                StatesLi.Add(new States()
+                                {
+                                    state_id = int.Parse(arr[0].ToString()),
+                                    state_name = arr[1].ToString()
+
+                                });
+                            }
+                            PState.ItemsSource = StatesLi;
+                            App.GetStatesList = StatesLi;
+                            
+                        }
+
+
+
+                    }
+                }
+
+                else if (CallingPageId == "Registraion")
+                {
+
+                    if (job["r_code"].ToString() == "101")
+                    {
+                        await DisplayAlert("Alert", "Please Upload the Image size less then 1mb", "Ok");
+                        Image1.Focus();
+                        return;
+                    }
+
+                    else
+                        if (job["r_code"].ToString() == "100" && job["r_data"].ToString() == "Success")
+                    {
+                        await Navigation.PushAsync(new OTP("2"));
+
                     }
                     else
                     {
-                        values["OfficeCategory"] = "";
-                    }
-                    
-                    
-                    values["payment_mode"] = "0";
-                    values["status"] = "0";
-                    values["transaction_ID"] = "0";
+                        await DisplayAlert("Alert", "Please Upload the Image size less then 1mb", "Ok");
+                        Image1.Focus();
+                        return;
 
-                    this.CallService("Registraion", values);
+                    }
+
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                Toast.MakeText(Android.App.Application.Context, "system is offline", ToastLength.Short).Show();
+                Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+
+            }
+
+
+        }
+
+        private void Category_SelectedIndexChanged(object sender, EventArgs e)
+        {
+
+        }
+
+
+       
+        private void btnCatRemove_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                var obj = (Button)sender;
+                var id = (int)obj.CommandParameter;
+
+                OfficeCategoryList todoItem = ofcList.SingleOrDefault(r => r.Id == id);
+
+                if (todoItem != null)
+                {
+                    ofcList.Remove(todoItem);
+                }
+                lstCategory.ItemsSource = null;
+                lstCategory.ItemsSource = ofcList;
+            }
+
+            catch (Exception ex)
+            {
+                Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+            }
+
+        }
+
+        private void PState_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            dispState.IsVisible = true;
+            StateId = ((States)PState.SelectedItem).state_id;
+        }
+
+        private  async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+            try
+            {
+                if (!CrossMedia.Current.IsPickPhotoSupported)
+                {
+                    await DisplayAlert("Alert", "picking a photo is not supported", "ok");
+                    return;
+                }
+                imgText.IsVisible = true;
+                var options = new PickMediaOptions()
+                {
+                    CompressionQuality = 100,
+                    PhotoSize = PhotoSize.Small
+                };
+
+                var file = await CrossMedia.Current.PickPhotoAsync(options);
+
+                if (file == null)
+                {
+
+                    return;
+                }
+                using (var stream = file.GetStream())
+                    ImageBase64 = SignUP.StreamToBase64String(stream);
+                int length = ImageBase64.Length;
+
+                Image1.Source = ImageSource.FromStream(() => file.GetStream());
+            }
+            catch (Exception ex)
+            {
+                Android.Widget.Toast.MakeText(Android.App.Application.Context, "Please allow storage Permission", Android.Widget.ToastLength.Long).Show();
+            }
+        }
+
+        public bool IsValidCat()
+        {
+
+            try
+            {
+                if (Category.SelectedIndex.ToString() == "-1")
+                {
+                    DisplayAlert("Alert", "Please Select Category", "OK");
+                    return false;
+                }
+
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Android.Widget.Toast.MakeText(Android.App.Application.Context, "system is offline", Android.Widget.ToastLength.Long).Show();
+                return false;
             }
         }
     }
