@@ -24,8 +24,8 @@ namespace TrimTextToURL
                 else
                 {
                     var firstWordIndex = inText.IndexOf("www.");
-                    String str1 = inText.Remove(0, firstWordIndex);
-                    toOut = Trim.TrimFromWww.TrimFromWww.trimFromWww(str1);
+                    String link = inText.Remove(0, firstWordIndex);
+                    toOut = Trim.TrimFromWww.TrimFromWww.trimFromWww(link);
                     return toOut;
 
                 }
@@ -36,16 +36,16 @@ namespace TrimTextToURL
             if (inText.Contains("http://"))
             {
                 var firstWordIndex = inText.IndexOf("http://");
-                String str1 = inText.Remove(0, firstWordIndex);
-                toOut = Trim.TrimFromHttps.TrimFromHttp.trimFromHttp(str1);
+                String link = inText.Remove(0, firstWordIndex);
+                toOut = Trim.TrimFromHttps.TrimFromHttp.trimFromHttp(link);
                 return toOut;
 
             }
             else if (inText.Contains("https://"))
             {
                 var firstWordIndex = inText.IndexOf("https://");
-                String str1 = inText.Remove(0, firstWordIndex);
-                toOut =  Trim.TrimFromHttp.TrimFromHttps.trimWithHtpps(str1);
+                String link = inText.Remove(0, firstWordIndex);
+                toOut =  Trim.TrimFromHttp.TrimFromHttps.trimFromHttps(link);
                 return toOut;
 
 

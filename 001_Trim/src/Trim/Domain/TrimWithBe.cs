@@ -11,15 +11,12 @@ namespace TrimTextToURL.Trim.Domain
         public static string trimWithBe(string inUrl)
         {
 
-            int ff = inUrl.IndexOf(" ");
+            int spaceIndex = inUrl.IndexOf(" ");
             if (inUrl.Contains(" "))
             {
 
-                int strlenth = inUrl.Length;
-                int rem = strlenth - ff;
 
-
-                outUrl = inUrl.Remove(ff, rem);
+                outUrl = inUrl.Remove(spaceIndex, inUrl.Length - spaceIndex);
             }
             else
             {

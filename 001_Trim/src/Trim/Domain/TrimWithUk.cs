@@ -10,15 +10,12 @@ namespace TrimTextToURL.Trim.Domain
         public static string trimWithUk(string inUrl)
         {
 
-            int rr = inUrl.IndexOf(" ");
+            int spaceIndex = inUrl.IndexOf(" ");
             if (inUrl.Contains(" "))
             {
 
-                int strlenth = inUrl.Length;
-                int rem = strlenth - rr;
 
-
-                outUrl = inUrl.Remove(rr, rem);
+                outUrl = inUrl.Remove(spaceIndex, inUrl.Length - spaceIndex);
             }
             else
             {

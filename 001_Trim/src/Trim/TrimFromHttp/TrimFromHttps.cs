@@ -8,7 +8,7 @@ namespace TrimTextToURL.Trim.TrimFromHttp
     {
 
         public static string outUrl;
-        public static string trimWithHtpps(string inUrl)
+        public static string trimFromHttps(string inUrl)
         {
             outUrl = "";
             if (inUrl.Contains(".com"))
