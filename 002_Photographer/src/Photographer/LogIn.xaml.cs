@@ -247,10 +247,8 @@ namespace Photographer
                 var httpClient = new HttpClient();
                 httpClient.BaseAddress = new Uri(App.RestUrl);
 
-                string jsonDataString = null;
-                var postUrl = string.Format(App.RestUrl);
-                var httpResponse = await httpClient.PostAsync(postUrl, httpContent);
-                jsonDataString = httpResponse.Content.ReadAsStringAsync().Result;
+                var httpResponse = await httpClient.PostAsync(App.RestUrl, httpContent);
+                string jsonDataString = httpResponse.Content.ReadAsStringAsync().Result;
                 OnDataReceived(CallingPageId, jsonDataString);
 
             }
@@ -269,15 +267,15 @@ namespace Photographer
                 {
                     if (job["r_code"].ToString() == "100")
                     {
-                        var results = JObject.Parse(job["r_data"].ToString())["result"][0].ToArray().ToArray();
-                        IEnumerable<JToken> results1 = results[0].ToArray();
+                        var results = JObject.Parse(job["r_data"].ToString())["result"][0].ToArray();
+                        JToken[] member = results[0].ToArray();
 
-                        App.Amid = results1.ToArray()[0].ToString();
-                        App.name = results1.ToArray()[3].ToString();
-                        string Status = results1.ToArray()[4].ToString();
+                        App.Amid = member[0].ToString();
+                        App.name = member[3].ToString();
+                        string Status = member[4].ToString();
                         App.Mob = txtMobileNo.Text;
                         DateTime dt = new DateTime(2018, 11, 01);
-                        DateTime date = Convert.ToDateTime(results1.ToArray()[5].ToString());
+                        DateTime date = Convert.ToDateTime(member[5].ToString());
                         if (dt < date)
                         {
                             await Navigation.PushAsync(new OnlinePage());
@@ -314,11 +312,10 @@ namespace Photographer
                 {
                     if (job["r_code"].ToString() == "100")
                     {
-                        JToken jUsers = job["r_data"]["result"][0][0];
+                        JToken banner = job["r_data"]["result"][0][0];
                         {
-                            string ss = jUsers[2].ToString();
-                            ss = (ss.Substring(22));
-                            byte[] Base64Stream = Convert.FromBase64String(ss);
+                            string image = banner[2].ToString().Substring(22);
+                            byte[] Base64Stream = Convert.FromBase64String(image);
                             myLocalImage.Source = ImageSource.FromStream(
                                 () => new MemoryStream(Base64Stream));
                         }
@@ -337,20 +334,20 @@ namespace Photographer
                     {
                         StringBuilder SB = new StringBuilder("");
                         StringBuilder SB1 = new StringBuilder("");
-                        var results = JObject.Parse(job["r_data"].ToString())["result"][0].ToArray().ToArray();
+                        var results = JObject.Parse(job["r_data"].ToString())["result"][0].ToArray();
                         if (results.Count() > 0)
                         {
                             for (int i = 0; i < results.Count(); i++)
                             {
                                 {
-                                    IEnumerable<JToken> results1 = results[i].ToArray();
-                                    SB.Append(results1.ToArray()[0].ToString() + "  **** ");
-                                    SB1.Append(results1.ToArray()[0].ToString());
+                                    JToken[] notification = results[i].ToArray();
+                                    SB.Append(notification[0].ToString() + "  **** ");
+                                    SB1.Append(notification[0].ToString());
                                 }
                             }
                             SB.Append("*");
-                            SB.Replace("**** *", "").ToString();
-                            SB1.Replace("**** *", "").ToString();
+                            SB.Replace("**** *", "");
+                            SB1.Replace("**** *", "");
                         }
                         LatestNotificatins.Text = SB.ToString();
                         LatestNotificatins1.Text = SB1.ToString();

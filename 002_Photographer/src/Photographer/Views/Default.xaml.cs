@@ -76,13 +76,12 @@ namespace Photographer.Views
             }
             try
             {
-                dynamic jsonContent = JsonConvert.SerializeObject(job);
-                var content = new StringContent(jsonContent, Encoding.UTF8, "text/json");
+                string json = JsonConvert.SerializeObject(job);
+                var content = new StringContent(json, Encoding.UTF8, "text/json");
                 HttpClient client = new HttpClient();
                 client.BaseAddress = new Uri(App.RestUrl);
 
-                var uri = string.Format(App.RestUrl);
-                var resp = await client.PostAsync(uri, content);
+                var resp = await client.PostAsync(App.RestUrl, content);
                 var responseString = resp.Content.ReadAsStringAsync().Result;
                 OnDataReceived(CallingPageId, responseString);
             }
@@ -104,15 +103,15 @@ namespace Photographer.Views
                 {
                     if (job["r_code"].ToString() == "100")
                     {
-                        var jarrayContainer = JObject.Parse(job["r_data"].ToString());
-                        var jarrayTeam = jarrayContainer["result"][0].ToArray();
-                        if (jarrayTeam.Count() > 0)
+                        var data = JObject.Parse(job["r_data"].ToString());
+                        var rows = data["result"][0].ToArray();
+                        if (rows.Count() > 0)
                         {
-                            var data1 = jarrayTeam[0].ToArray();
-                            App.Amid = data1[1].ToString();
-                            App.name = data1[2].ToString();
-                            App.Mob = data1[3].ToString();
-                            App.Password = data1[4].ToString();
+                            var row = rows[0].ToArray();
+                            App.Amid = row[1].ToString();
+                            App.name = row[2].ToString();
+                            App.Mob = row[3].ToString();
+                            App.Password = row[4].ToString();
                             App.Status = "1"; // login status true
 
                             if (App.isLoggedIn)
@@ -178,10 +177,10 @@ namespace Photographer.Views
                 }
                 else if (CallingPageId == "Check_AppVersion")
                 {
-                    var jarrayContainer = JObject.Parse(job["r_data"].ToString());
-                    var jarrayTeam = jarrayContainer["result"][0].ToArray();
-                    var data1 = jarrayTeam[0].ToArray();
-                    if (data1[0].ToString() != "1")
+                    var data = JObject.Parse(job["r_data"].ToString());
+                    var rows = data["result"][0].ToArray();
+                    var row = rows[0].ToArray();
+                    if (row[0].ToString() != "1")
                     {
                         await Navigation.PushAsync(new VersionInformation());
                     }

@@ -81,13 +81,10 @@ namespace Photographer.Views
 				{
 					var json = JsonConvert.SerializeObject(job);
 					var content = new StringContent(json, Encoding.UTF8, "text/json");
-					var baseAddress = new Uri(App.RestUrl);
-					string dataString;
+					var http = new HttpClient { BaseAddress = new Uri(App.RestUrl) };
+					var httpResponse = await http.PostAsync(App.RestUrl, content);
 
-					var http = new HttpClient { BaseAddress = baseAddress };
-					var httpResponse = await http.PostAsync(string.Format(App.RestUrl), content);
-
-					dataString = httpResponse.Content.ReadAsStringAsync().Result;
+					string dataString = httpResponse.Content.ReadAsStringAsync().Result;
 
 					OnDataReceived(dataString);
 				}

@@ -87,11 +87,11 @@ namespace Photographer.Views
             {
                 try
                 {
-                    var Data = JsonConvert.SerializeObject(job);
-                    var content = new StringContent(Data, Encoding.UTF8, "text/json");
+                    var json = JsonConvert.SerializeObject(job);
+                    var content = new StringContent(json, Encoding.UTF8, "text/json");
                     var client = new HttpClient();
                     client.BaseAddress = new Uri(App.RestUrl);
-                    var response = await client.PostAsync(string.Format(App.RestUrl), content);
+                    var response = await client.PostAsync(App.RestUrl, content);
                     var responseValues = response.Content.ReadAsStringAsync().Result;
                     OnDataReceived(responseValues);
                 }

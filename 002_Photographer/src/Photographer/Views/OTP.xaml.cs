@@ -18,18 +18,18 @@ namespace Photographer.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OTP : ContentPage
     {
-        public OTP(string Id)
+        public OTP(string mode)
         {   
             InitializeComponent();
-            Init(Id);
+            Init(mode);
         }
 
-        public void Init(string Id)
+        public void Init(string mode)
         {
             try
             {
-                lblCode.Text = Id == "1" ? "Enter Verification Code" : "Enter OTP Code";
-                btnVerifyOtp.Text = Id == "1" ? "Verify Verification Code" : "Verify OTP";
+                lblCode.Text = mode == "1" ? "Enter Verification Code" : "Enter OTP Code";
+                btnVerifyOtp.Text = mode == "1" ? "Verify Verification Code" : "Verify OTP";
             }
             catch (Exception)
             {
@@ -109,15 +109,13 @@ namespace Photographer.Views
 
                 var content = new StringContent(json, Encoding.UTF8, "text/json");
 
-                HttpClient HttpClient = new HttpClient();
+                HttpClient client = new HttpClient();
 
-                HttpClient.BaseAddress = new Uri(App.RestUrl);
+                client.BaseAddress = new Uri(App.RestUrl);
 
-                string RestUrl = string.Format(App.RestUrl);
+                var response = await client.PostAsync(App.RestUrl, content);
 
-                var response = await HttpClient.PostAsync(RestUrl, content);
-
-                string result = response.Content.ReadAsStringAsync().Result.ToString();
+                string result = response.Content.ReadAsStringAsync().Result;
 
                 OnDataReceived(CallingPageId, result);
             }

@@ -66,13 +66,11 @@ namespace Photographer.Views
             }
             try
             {
-                var res = JsonConvert.SerializeObject(job);
-                var content = new StringContent(res, Encoding.UTF8, "text/json");
+                var json = JsonConvert.SerializeObject(job);
+                var content = new StringContent(json, Encoding.UTF8, "text/json");
                 var httpClient = new HttpClient();
                 httpClient.BaseAddress = new Uri(App.RestUrl);
-                string response;
-                var uri = string.Format(App.RestUrl);
-                response = (await httpClient.PostAsync(uri, content)).Content.ReadAsStringAsync().Result;
+                string response = (await httpClient.PostAsync(App.RestUrl, content)).Content.ReadAsStringAsync().Result;
                 OnDataReceived(CallingPageId, response);
             }
             catch (Exception)

@@ -51,21 +51,19 @@ namespace Photographer.Views
         }
         public async Task CallService(JObject job)
         {
-            bool isConnected = App.CheckConnection();
-            if (!isConnected)
+            if (!App.CheckConnection())
             {
                 Toast.MakeText(Android.App.Application.Context, "system is offline", ToastLength.Long).Show();
                 return;
             }
             try
             {
-                var json2 = JsonConvert.SerializeObject(job);
-                var c = new StringContent(json2, Encoding.UTF8, "text/json");
+                var json = JsonConvert.SerializeObject(job);
+                var content = new StringContent(json, Encoding.UTF8, "text/json");
                 var client = new HttpClient();
                 client.BaseAddress = new Uri(App.RestUrl);
-                var uri = App.RestUrl;
 
-                HttpResponseMessage response = await client.PostAsync(string.Format(uri), c);
+                HttpResponseMessage response = await client.PostAsync(App.RestUrl, content);
                 string result = response.Content.ReadAsStringAsync().Result;
                 OnDataReceived(result);
             }

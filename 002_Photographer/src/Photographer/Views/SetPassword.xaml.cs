@@ -94,8 +94,7 @@ namespace Photographer.Views
                 var content = new StringContent(JsonConvert.SerializeObject(job), Encoding.UTF8, "text/json");
                 var client = new HttpClient();
                 client.BaseAddress = new Uri(App.RestUrl);
-                var uri = string.Format(App.RestUrl);
-                var response = await client.PostAsync(uri, content);
+                var response = await client.PostAsync(App.RestUrl, content);
                 var result = response.Content.ReadAsStringAsync().Result;
                 OnDataReceived(result);
             }

@@ -22,10 +22,8 @@ namespace Photographer.Views
             {
                 if (IsValidCat() == true)
                 {
-                    string sel;
-                    int selectedIndex;
-                    sel = Convert.ToString(Category.SelectedIndex);
-                    if (int.TryParse(sel, out selectedIndex) == true && selectedIndex != -1)
+                    int selectedIndex = Category.SelectedIndex;
+                    if (selectedIndex != -1)
                     {
                         //display info
                         Category.Title = "Category";
@@ -34,15 +32,15 @@ namespace Photographer.Views
 
                         //add item to list
                         var SelectedCat = Category.Items[selectedIndex];
-                        var item1 = ofcList.SingleOrDefault(r => r.CategoryName == SelectedCat);
-                        if (item1 == null)
+                        var catStatus = ofcList.SingleOrDefault(r => r.CategoryName == SelectedCat);
+                        if (catStatus == null)
                         {
-                            var Cat1 = App.GetOfcCatList.SingleOrDefault(i => i.CategoryName == SelectedCat);
-                            OfficeCategoryList Off_CatLst = new OfficeCategoryList();
-                            Off_CatLst.Id = Cat1.Id;
-                            Off_CatLst.CategoryName = Cat1.CategoryName;
-                            Off_CatLst.Qty = !string.IsNullOrWhiteSpace(txtNoofDevice.Text) ? Convert.ToInt32(txtNoofDevice.Text) : 0;
-                            ofcList.Add(Off_CatLst);
+                            var catType = App.GetOfcCatList.SingleOrDefault(i => i.CategoryName == SelectedCat);
+                            OfficeCategoryList AddCat = new OfficeCategoryList();
+                            AddCat.Id = catType.Id;
+                            AddCat.CategoryName = catType.CategoryName;
+                            AddCat.Qty = !string.IsNullOrWhiteSpace(txtNoofDevice.Text) ? Convert.ToInt32(txtNoofDevice.Text) : 0;
+                            ofcList.Add(AddCat);
                             //refresh list
                             lstCategory.ItemsSource = null;
                             lstCategory.ItemsSource = ofcList;

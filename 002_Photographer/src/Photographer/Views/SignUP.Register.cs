@@ -59,8 +59,7 @@ namespace Photographer.Views
                         {
                             sbCategory.Append(ofcList[i].Id + "-" + ofcList[i].Qty + ",");
                         }
-                        var w = sbCategory.Remove(sbCategory.Length - 1, 1).ToString();
-                        values["OfficeCategory"] = w;
+                        values["OfficeCategory"] = sbCategory.Remove(sbCategory.Length - 1, 1).ToString();
                     }
                     else
                     {

@@ -46,7 +46,7 @@ namespace Photographer.Views
                 txtCompanyadd.Completed += (sender, e) => { txtWebsite.Focus(); };
                 txtWebsite.Completed += (sender, e) => { txtEmail.Focus(); };
                 txtEmail.Completed += (sender, e) => {
-                    var email = (string)txtEmail.Text;
+                    var email = txtEmail.Text;
 
                     if (!string.IsNullOrWhiteSpace(txtEmail.Text))
                     {
@@ -215,21 +215,17 @@ namespace Photographer.Views
                 job["SignupID"] = 7;
                 job["OwnerName"] = txtname.Text;
                 JObject dev = new JObject();
-                JArray jarr = new JArray();
 
                 dev.Merge(job);
                 dev.Merge(ofc);
-                string Jsonbody = JsonConvert.SerializeObject(dev);
-                jarr.Add(dev);
                 var httpContent = new StringContent(dev.ToString(), Encoding.UTF8, "text/json");
-                HttpResponseMessage response = new HttpResponseMessage();
                 string result = "";
                 try
                 {
                     using (var httpClient = new HttpClient())
                     {
                         httpClient.BaseAddress = new Uri(App.RestUrl);
-                        response = await httpClient.PostAsync(string.Format(App.RestUrl), httpContent);
+                        var response = await httpClient.PostAsync(App.RestUrl, httpContent);
                         result = await response.Content.ReadAsStringAsync();
                     }
                 }
@@ -252,13 +248,13 @@ namespace Photographer.Views
             }
             try
             {
-                string Jsonbody = JsonConvert.SerializeObject(job);
-                var httpContent = new StringContent(Jsonbody, Encoding.UTF8, "text/json");
+                string json = JsonConvert.SerializeObject(job);
+                var httpContent = new StringContent(json, Encoding.UTF8, "text/json");
 
 
-                HttpClient _client = new HttpClient();
-                _client.BaseAddress = new Uri(App.RestUrl);
-                HttpResponseMessage response = await _client.PostAsync(string.Format(App.RestUrl), httpContent);
+                HttpClient client = new HttpClient();
+                client.BaseAddress = new Uri(App.RestUrl);
+                HttpResponseMessage response = await client.PostAsync(App.RestUrl, httpContent);
                 string result = response.Content.ReadAsStringAsync().Result;
                 OnDataReceived(CallingPageId, result);
             }
@@ -277,42 +273,42 @@ namespace Photographer.Views
                 {
                     if (job["r_code"].ToString() == "100")
                     {
-                        List<OfficeCategoryList> li = new List<OfficeCategoryList>();
+                        List<OfficeCategoryList> categories = new List<OfficeCategoryList>();
                         var values = JObject.Parse(job["r_data"].ToString())["result"][0].ToArray();
                         if (values.Count() > 0)
                         {
                             for (int i = 0; i < values.Count(); i++)
                             {
 
-                                var arr = values[i].ToArray();
-                                li.Add(new OfficeCategoryList()
+                                var row = values[i].ToArray();
+                                categories.Add(new OfficeCategoryList()
                                 {
-                                    Id = int.Parse(arr[0].ToString()),
-                                    CategoryName = arr[1].ToString()
+                                    Id = int.Parse(row[0].ToString()),
+                                    CategoryName = row[1].ToString()
                                 });
                             }
-                            Category.ItemsSource = li;
-                            App.GetOfcCatList = li;
+                            Category.ItemsSource = categories;
+                            App.GetOfcCatList = categories;
                             
                         }
 
-                        List<States> StatesLi = new List<States>();
+                        List<States> states = new List<States>();
                         var StateValues = JObject.Parse(job["r_data"].ToString())["result"][1].ToArray();
                         if (StateValues.Count() > 0)
                         {
                             for (int i = 0; i < StateValues.Count(); i++)
                             {
 
-                                var arr = StateValues[i].ToArray();
-                                StatesLi.Add(new States()
+                                var row = StateValues[i].ToArray();
+                                states.Add(new States()
                                 {
-                                    state_id = int.Parse(arr[0].ToString()),
-                                    state_name = arr[1].ToString()
+                                    state_id = int.Parse(row[0].ToString()),
+                                    state_name = row[1].ToString()
 
                                 });
                             }
-                            PState.ItemsSource = StatesLi;
-                            App.GetStatesList = StatesLi;
+                            PState.ItemsSource = states;
+                            App.GetStatesList = states;
                             
                         }
 
@@ -367,14 +363,14 @@ namespace Photographer.Views
         {
             try
             {
-                var obj = (Button)sender;
-                var id = (int)obj.CommandParameter;
+                var button = (Button)sender;
+                var id = (int)button.CommandParameter;
 
-                OfficeCategoryList todoItem = ofcList.SingleOrDefault(r => r.Id == id);
+                OfficeCategoryList itemToRemove = ofcList.SingleOrDefault(r => r.Id == id);
 
-                if (todoItem != null)
+                if (itemToRemove != null)
                 {
-                    ofcList.Remove(todoItem);
+                    ofcList.Remove(itemToRemove);
                 }
                 lstCategory.ItemsSource = null;
                 lstCategory.ItemsSource = ofcList;
@@ -418,7 +414,6 @@ namespace Photographer.Views
                 }
                 using (var stream = file.GetStream())
                     ImageBase64 = SignUP.StreamToBase64String(stream);
-                int length = ImageBase64.Length;
 
                 Image1.Source = ImageSource.FromStream(() => file.GetStream());
             }
@@ -433,7 +428,7 @@ namespace Photographer.Views
 
             try
             {
-                if (Category.SelectedIndex.ToString() == "-1")
+                if (Category.SelectedIndex == -1)
                 {
                     DisplayAlert("Alert", "Please Select Category", "OK");
                     return false;

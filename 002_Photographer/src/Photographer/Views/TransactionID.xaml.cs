@@ -56,14 +56,13 @@ namespace Photographer.Views
 
             try
             {
-                var JsonB = JsonConvert.SerializeObject(job);
-                var content = new StringContent(JsonB, Encoding.UTF8, "text/json");
+                var json = JsonConvert.SerializeObject(job);
+                var content = new StringContent(json, Encoding.UTF8, "text/json");
 
                 var httpClient = new HttpClient();
 
                 httpClient.BaseAddress = new Uri(App.RestUrl);
-                string url = string.Format(App.RestUrl);
-                var response = await httpClient.PostAsync(url, content);
+                var response = await httpClient.PostAsync(App.RestUrl, content);
                 var result = response.Content.ReadAsStringAsync().Result;
                 OnDataReceived(result);
 
@@ -79,7 +78,7 @@ namespace Photographer.Views
         {
             try
             {
-                var code = ((JObject)JObject.Parse(result.ToString()))["r_code"];
+                var code = JObject.Parse(result.ToString())["r_code"];
                 if (code.ToString() == "100")
                 {
                     App.Mob = "";
