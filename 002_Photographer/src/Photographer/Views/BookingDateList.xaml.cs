@@ -49,16 +49,13 @@ namespace Photographer.Views
             }
             try
             {
-                dynamic input = job;
-                var mInputString = JsonConvert.SerializeObject(input);
+                var mInputString = JsonConvert.SerializeObject(job);
                 HttpContent mHttpContentInput = new System.Net.Http.StringContent(mInputString, Encoding.UTF8, "text/json");
                 // Create a new client.
                 HttpClient mClient = new HttpClient();
                 mClient.BaseAddress = new Uri(App.RestUrl);
 
-                String urlString = String.Format(App.RestUrl);
-
-                var mResult = await mClient.PostAsync(urlString, mHttpContentInput);
+                var mResult = await mClient.PostAsync(App.RestUrl, mHttpContentInput);
                 var responseString = mResult.Content.ReadAsStringAsync().Result;
                 OnDataReceived(CallingPageId, responseString);
 
@@ -80,25 +77,25 @@ namespace Photographer.Views
                     if (job["r_code"].ToString() == "100")
                     {
                         lstBooking = new List<BookingList>();
-                        var r_data = JObject.Parse(job["r_data"].ToString())["result"][0].ToArray();
+                        var rows = JObject.Parse(job["r_data"].ToString())["result"][0].ToArray();
 
-                        int count = r_data.Count();
+                        int count = rows.Count();
                         for (int i = 0; i < count; i++)
                         {
-                            var s_curJobDetails = r_data[i].ToArray();
+                            var row = rows[i].ToArray();
                             lstBooking.Add(new BookingList
                             {
-                                Time = DateTime.Parse(s_curJobDetails[0].ToString()),
-                                BookingDate = s_curJobDetails[1].ToString(),
-                                Name = s_curJobDetails[2].ToString(),
-                                Address = s_curJobDetails[3].ToString(),
-                                ShiftDescription = s_curJobDetails[4].ToString(),
-                                Shift = s_curJobDetails[5].ToString(),
-                                Description = s_curJobDetails[6].ToString(),
-                                Id = s_curJobDetails[7].ToString(),
-                                Category = s_curJobDetails[8].ToString(),
-                                CategoryId = Convert.ToInt32(s_curJobDetails[9].ToString()),
-                                Qty = Convert.ToInt32(s_curJobDetails[10].ToString())
+                                Time = DateTime.Parse(row[0].ToString()),
+                                BookingDate = row[1].ToString(),
+                                Name = row[2].ToString(),
+                                Address = row[3].ToString(),
+                                ShiftDescription = row[4].ToString(),
+                                Shift = row[5].ToString(),
+                                Description = row[6].ToString(),
+                                Id = row[7].ToString(),
+                                Category = row[8].ToString(),
+                                CategoryId = Convert.ToInt32(row[9].ToString()),
+                                Qty = Convert.ToInt32(row[10].ToString())
 
                             });
                         }
@@ -165,22 +162,21 @@ namespace Photographer.Views
                     var ans = await DisplayAlert("Alert", "Are you sure you want to  remove?", "Yes", "No");
                     if (ans == true)
                     {
-                        var a = e.Item as BookingList;
+                        var item = e.Item as BookingList;
 
                         dynamic mInputJson = new JObject();
                         mInputJson["srvcID"] = "F100"; // CONSTANT
                         mInputJson["eventID"] = "PERTICULAREMOVE_BOOKINGDATE";
-                        mInputJson["booking_id"] = a.Id;
+                        mInputJson["booking_id"] = item.Id;
                         CallService("PerticularRemoveBookingDate", mInputJson);
                     }
 
                 }
                 else if (Option == "Show Details")
                 {
-                    var a = e.Item as BookingList;
-                    BookingList BookingDate = new BookingList();
-                    BookingDate = lstBooking.Single(w => w.Id == a.Id);
-                    await Navigation.PushAsync(new BookingPage(BookingDate));
+                    var item = e.Item as BookingList;
+                    BookingList booking = lstBooking.Single(w => w.Id == item.Id);
+                    await Navigation.PushAsync(new BookingPage(booking));
                 }
             }
             catch(Exception ex)

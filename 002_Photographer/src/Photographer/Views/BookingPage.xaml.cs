@@ -26,23 +26,23 @@ namespace Photographer.Views
         {
             InitializeComponent();
         }
-        public BookingPage(BookingList Val)
+        public BookingPage(BookingList booking)
         {
             try
             {
                 InitializeComponent();
-                SrNo = Val.Id;
-                lablName.Text = Val.Name;
-                BookDate = Val.BookingDate;
-                lblDate.Text = Val.BookingDate;
-                lblTime.Text = Val.Time.ToString("hh:mm tt");
-                lblAddress.Text = Val.Address;
-                lblShift.Text = Val.Shift;
-                lblDescription.Text = Val.Description;
-                lblShiftDescription.Text = Val.ShiftDescription;
-                lblCategory.Text = Val.Category;
-                lblQty.Text = Val.Qty.ToString();
-                CategoryId = Val.CategoryId.ToString();
+                SrNo = booking.Id;
+                lablName.Text = booking.Name;
+                BookDate = booking.BookingDate;
+                lblDate.Text = booking.BookingDate;
+                lblTime.Text = booking.Time.ToString("hh:mm tt");
+                lblAddress.Text = booking.Address;
+                lblShift.Text = booking.Shift;
+                lblDescription.Text = booking.Description;
+                lblShiftDescription.Text = booking.ShiftDescription;
+                lblCategory.Text = booking.Category;
+                lblQty.Text = booking.Qty.ToString();
+                CategoryId = booking.CategoryId.ToString();
 
             }
             catch (Exception ex)
@@ -65,8 +65,7 @@ namespace Photographer.Views
                     var content = new StringContent(json, Encoding.UTF8, "text/json");
                     HttpClient client = new HttpClient();
                     client.BaseAddress = new Uri(App.RestUrl);
-                    string url = string.Format(App.RestUrl);
-                    var response = await client.PostAsync(url, content);
+                    var response = await client.PostAsync(App.RestUrl, content);
                     string jsonResult = response.Content.ReadAsStringAsync().Result;
                     OnDataReceived(CallingPageId, jsonResult);
                 }
@@ -124,8 +123,8 @@ namespace Photographer.Views
                     job["srvcID"] = "F100";
                     job["eventID"] = "ATTEND";
                     job["client_name"] = lablName.Text;
-                    var Date = DateTime.Parse(lblDate.Text.ToString());
-                    job["date"] = Date.Date.ToString("yyyy-MM-dd");
+                    var date = DateTime.Parse(lblDate.Text);
+                    job["date"] = date.Date.ToString("yyyy-MM-dd");
                     job["category_id"] = CategoryId;
                     job["Status"] = "Attend";
                     CallService("Attend", job);
@@ -167,13 +166,13 @@ namespace Photographer.Views
                     Id = SrNo,
                     CategoryId = Convert.ToInt32(CategoryId),
                     Category = lblCategory.Text,
-                    Qty = Convert.ToInt32(lblQty.Text.ToString())
+                    Qty = Convert.ToInt32(lblQty.Text)
                 });
                 App.BookingDate = Convert.ToDateTime(lblDate.Text);
                 App.GetBookingList = lstBooking;
                 await Navigation.PushAsync(new MyDiary("3"));
             }
-            catch (Exception e1x)
+            catch (Exception ex)
             {
                 
             }

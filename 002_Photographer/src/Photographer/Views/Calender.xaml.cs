@@ -25,12 +25,12 @@ namespace Photographer.Views
             calendar = new SfCalendar();
 			calendar.MinDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
 			calendar.MaxDate = new DateTime(DateTime.Now.Year + 6, 04, 01);
-			MonthLabelSettings s = new MonthLabelSettings();
-			s.DateFormat = "dd";
-			s.DayLabelSize = 10;
-			s.DayFormat = "EEE";
-			s.DayLabelSize = 12;
-			calendar.MonthViewSettings = new MonthViewSettings { MonthLabelSettings = s };
+			MonthLabelSettings labelSettings = new MonthLabelSettings();
+			labelSettings.DateFormat = "dd";
+			labelSettings.DayLabelSize = 10;
+			labelSettings.DayFormat = "EEE";
+			labelSettings.DayLabelSize = 12;
+			calendar.MonthViewSettings = new MonthViewSettings { MonthLabelSettings = labelSettings };
 			this.Content = calendar;
 			Init();
 		}
@@ -66,11 +66,10 @@ namespace Photographer.Views
 
                     var content = new StringContent(json, Encoding.UTF8, "text/json");
 
-                    HttpClient cn = new HttpClient();
-                    cn.BaseAddress = new Uri(App.RestUrl);
-                    string urlpath = string.Format($"{App.RestUrl}");
-                    HttpResponseMessage response1 = await cn.PostAsync(urlpath, content);
-                    string oj = response1.Content.ReadAsStringAsync().Result;
+                    HttpClient client = new HttpClient();
+                    client.BaseAddress = new Uri(App.RestUrl);
+                    HttpResponseMessage response = await client.PostAsync(App.RestUrl, content);
+                    string oj = response.Content.ReadAsStringAsync().Result;
 
                     OnDataReceived(oj);
                 }

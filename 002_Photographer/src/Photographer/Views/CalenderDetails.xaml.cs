@@ -32,7 +32,7 @@ namespace Photographer.Views
                 this.lblDate.Text = dtDate.Date.ToString("dd/MM/yyyy");
                 this.lblFree.Text = App.UnBooked.ToString();
                 this.lblBooked.Text = App.Booked.ToString();
-                BindBoodShift();
+                BindBookShift();
             }
             catch (Exception)
             {
@@ -43,7 +43,7 @@ namespace Photographer.Views
 
         }
 
-        public void BindBoodShift() {
+        public void BindBookShift() {
 
             try
             {
@@ -77,11 +77,11 @@ namespace Photographer.Views
             try
             {
                 var json = JsonConvert.SerializeObject(job);
-                var data = new StringContent(json, Encoding.UTF8, "text/json");
+                var content = new StringContent(json, Encoding.UTF8, "text/json");
                 var client = new HttpClient();
                 client.BaseAddress = new Uri(App.RestUrl);
-                var res = await client.PostAsync(string.Format(App.RestUrl), data);
-                var returnValues = res.Content.ReadAsStringAsync().Result;
+                var response = await client.PostAsync(App.RestUrl, content);
+                var returnValues = response.Content.ReadAsStringAsync().Result;
 
                 OnDataReceived(returnValues);
             }

@@ -16,7 +16,7 @@ namespace Photographer.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CategoryEmpDetails : ContentPage
     {
-        EmpDetails employees;
+        EmpDetails employee;
         List<DevicesList> DevList = new List<DevicesList>();
         private int Code;
         public CategoryEmpDetails(int Id)
@@ -34,21 +34,20 @@ namespace Photographer.Views
 
             try
             {
-                employees = new EmpDetails();
-                employees = App.GetEmpList.Single(e => e.Id == Code);
-                App.Umid = employees.Id.ToString();
-                lblname.Text = employees.Name;
-                lblCompanyName.Text = employees.CompanyName;
-                lblAddress.Text = employees.Address;
-                lblWebSite.Text = employees.WebSite;
-                ImgCalender.IsVisible = employees.IsCalender == 0 ? false : true;
-                if (employees.EmailUrl != "") { lblEmail.Text = employees.EmailUrl; Mail.IsVisible = true; }
+                employee = App.GetEmpList.Single(e => e.Id == Code);
+                App.Umid = employee.Id.ToString();
+                lblname.Text = employee.Name;
+                lblCompanyName.Text = employee.CompanyName;
+                lblAddress.Text = employee.Address;
+                lblWebSite.Text = employee.WebSite;
+                ImgCalender.IsVisible = employee.IsCalender == 0 ? false : true;
+                if (employee.EmailUrl != "") { lblEmail.Text = employee.EmailUrl; Mail.IsVisible = true; }
                 else
                 {
                     Mail.IsVisible = false;
                 } 
-                lblMobilename.Text = " +91" + employees.MobNo;
-                lblAboutUs.Text = employees.AboutUs;
+                lblMobilename.Text = " +91" + employee.MobNo;
+                lblAboutUs.Text = employee.AboutUs;
             }
             catch (Exception)
             {

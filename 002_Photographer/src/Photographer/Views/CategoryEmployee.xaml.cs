@@ -16,25 +16,24 @@ namespace Photographer.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CategoryEmployee : ContentPage
     {
-        string str123 = null;
-        List<EmpDetails> progress;
-        public CategoryEmployee(string Val)
+        List<EmpDetails> members;
+        public CategoryEmployee(string mode)
         {
             try
             {
-                progress = new List<EmpDetails>();
+                members = new List<EmpDetails>();
                 InitializeComponent();
                 Process.IsRunning = true;
                 Process.IsVisible = true;
-                if (Val == "1")
+                if (mode == "1")
                 {
                     Device.BeginInvokeOnMainThread(GetMemberCategoryWise);
                 }
-                else if (Val == "2")
+                else if (mode == "2")
                 {
                     GetMemberFilterWise();
                 }
-                else if (Val == "3")
+                else if (mode == "3")
                 {
                     GetMemberStudioStolenWise();
                 }
@@ -112,8 +111,7 @@ namespace Photographer.Views
             {
                 var content = new StringContent(JsonConvert.SerializeObject(job), Encoding.UTF8, "text/json");
                 HttpClient client = new HttpClient() { BaseAddress = new Uri(App.RestUrl) };
-                string url = string.Format(App.RestUrl);
-                string jsonstr = (await client.PostAsync(url, content)).Content.ReadAsStringAsync().Result;
+                string jsonstr = (await client.PostAsync(App.RestUrl, content)).Content.ReadAsStringAsync().Result;
                 OnDataReceived(CallingPageId, jsonstr);
             }
             catch (Exception ex)
@@ -128,11 +126,11 @@ namespace Photographer.Views
         {
             try
             {
-                JObject gh = JObject.Parse(oj.ToString());
-                if (gh["r_code"].ToString() == "100")
+                JObject json = JObject.Parse(oj.ToString());
+                if (json["r_code"].ToString() == "100")
                 {
-                    progress = new List<EmpDetails>();
-                    foreach (var item in JObject.Parse(gh["r_data"].ToString())["result"][0].ToArray())
+                    members = new List<EmpDetails>();
+                    foreach (var item in JObject.Parse(json["r_data"].ToString())["result"][0].ToArray())
                     {
                         EmpDetails details = new EmpDetails
                         {
@@ -149,10 +147,10 @@ namespace Photographer.Views
                             LoginStatus = item[9].ToString() == "1" ? "greenStatus.png" : "redStatus.png",
                             Base64Image = item[10].ToString()
                         };
-                        progress.Add(details);
+                        members.Add(details);
                     }
-                    lstEmpDetail.ItemsSource = progress;
-                    App.GetEmpList = progress;
+                    lstEmpDetail.ItemsSource = members;
+                    App.GetEmpList = members;
                     stNoData.IsVisible = false;
                     lstEmpDetail.IsVisible = true;
                     Searchstl.IsVisible = true;
@@ -192,19 +190,18 @@ namespace Photographer.Views
         {
             try
             {
-                progress = new List<EmpDetails>();
-                progress = App.GetEmpList.ToList();
-                if (progress.Count > 0)
+                members = App.GetEmpList.ToList();
+                if (members.Count > 0)
                 {
                     string keyword = SSearchName.Text;
                     lstEmpDetail.BeginRefresh();
                     if (string.IsNullOrWhiteSpace(keyword))
                     {
-                        lstEmpDetail.ItemsSource = progress;
+                        lstEmpDetail.ItemsSource = members;
                     }
                     else
                     {
-                        lstEmpDetail.ItemsSource = progress.Where(i => i.Name.ToLower().Contains(keyword.ToLower()) || i.Address.ToLower().Contains(keyword.ToLower()) || i.CompanyName.ToLower().Contains(keyword.ToLower()));
+                        lstEmpDetail.ItemsSource = members.Where(i => i.Name.ToLower().Contains(keyword.ToLower()) || i.Address.ToLower().Contains(keyword.ToLower()) || i.CompanyName.ToLower().Contains(keyword.ToLower()));
                     }
                     lstEmpDetail.EndRefresh();
                 }

@@ -82,12 +82,11 @@ namespace Photographer.Views
                 try
                 {
                  
-                    var data = JsonConvert.SerializeObject(job);
-                    var content = new StringContent(data, Encoding.UTF8, "text/json");                    
+                    var json = JsonConvert.SerializeObject(job);
+                    var content = new StringContent(json, Encoding.UTF8, "text/json");                    
                     HttpClient client = new HttpClient();
                     client.BaseAddress = new Uri(App.RestUrl);                    
-                    string URI = string.Format(App.RestUrl);
-                    var response = await client.PostAsync(URI, content);
+                    var response = await client.PostAsync(App.RestUrl, content);
                     var result = response.Content.ReadAsStringAsync().Result;
 
                     OnDataReceived(CallingPageId, result);
@@ -115,23 +114,23 @@ namespace Photographer.Views
                     {
 
 
-                        List<OfficeCategoryList> CategoryName = new List<OfficeCategoryList>();
-                        var event1 = JObject.Parse(jo["r_data"].ToString());
-                        var masterResponse1 = event1["result"][0].ToArray();
+                        List<OfficeCategoryList> categories = new List<OfficeCategoryList>();
+                        var data = JObject.Parse(jo["r_data"].ToString());
+                        var rows = data["result"][0].ToArray();
 
-                        if (masterResponse1.Count() > 0)
+                        if (rows.Count() > 0)
                         {
-                            for (int i = 0; i < masterResponse1.Count(); i++)
+                            for (int i = 0; i < rows.Count(); i++)
                             {
-                                var itemMd1 = masterResponse1[i].ToArray();
-                                CategoryName.Add(new OfficeCategoryList
+                                var row = rows[i].ToArray();
+                                categories.Add(new OfficeCategoryList
                                 {
-                                    Id = int.Parse(itemMd1[0].ToString()),
-                                    CategoryName = itemMd1[1].ToString()
+                                    Id = int.Parse(row[0].ToString()),
+                                    CategoryName = row[1].ToString()
                                 });
                             }
-                            Category.ItemsSource = CategoryName;
-                            App.GetOfcCatList = CategoryName;
+                            Category.ItemsSource = categories;
+                            App.GetOfcCatList = categories;
                         }
                     }
 
@@ -142,21 +141,21 @@ namespace Photographer.Views
 
                     if (jo["r_code"].ToString() == "100")
                     {
-                        var masterResponse3 = JObject.Parse(jo["r_data"].ToString())["result"][0].ToArray();
-                        var itemMd3 = masterResponse3[0].ToArray();
-                        TotalQty = Convert.ToInt32(itemMd3[0].ToString());
+                        var totals = JObject.Parse(jo["r_data"].ToString())["result"][0].ToArray();
+                        var total = totals[0].ToArray();
+                        TotalQty = Convert.ToInt32(total[0].ToString());
 
-                        var event1 = JObject.Parse(jo["r_data"].ToString());
-                        var masterResponse1 = event1["result"][1].ToArray();
-                        if (masterResponse1.Count() > 0)
+                        var data = JObject.Parse(jo["r_data"].ToString());
+                        var rows = data["result"][1].ToArray();
+                        if (rows.Count() > 0)
                         {
-                            for (int i = 0; i < masterResponse1.Count(); i++)
+                            for (int i = 0; i < rows.Count(); i++)
                             {
-                                var itemMd1 = masterResponse1[i].ToArray();
+                                var row = rows[i].ToArray();
                                 bookingDates.Add(new Photographer.Models.BookingDateCal
                                 {
-                                    Date = Convert.ToDateTime(itemMd1[0].ToString()),
-                                    Count = Convert.ToInt32(itemMd1[1].ToString())
+                                    Date = Convert.ToDateTime(row[0].ToString()),
+                                    Count = Convert.ToInt32(row[1].ToString())
                                 });
                             }
                         }
@@ -182,21 +181,21 @@ namespace Photographer.Views
                     bookingDates = new List<Photographer.Models.BookingDateCal>();
                     if (jo["r_code"].ToString() == "100")
                     {
-                        var masterResponse3 = JObject.Parse(jo["r_data"].ToString())["result"][0].ToArray();
-                        var itemMd3 = masterResponse3[0].ToArray();
-                        TotalQty = Convert.ToInt32(itemMd3[0].ToString());
+                        var totals = JObject.Parse(jo["r_data"].ToString())["result"][0].ToArray();
+                        var total = totals[0].ToArray();
+                        TotalQty = Convert.ToInt32(total[0].ToString());
 
-                        var event1 = JObject.Parse(jo["r_data"].ToString());
-                        var masterResponse1 = event1["result"][1].ToArray();
-                        if (masterResponse1.Count() > 0)
+                        var data = JObject.Parse(jo["r_data"].ToString());
+                        var rows = data["result"][1].ToArray();
+                        if (rows.Count() > 0)
                         {
-                            for (int i = 0; i < masterResponse1.Count(); i++)
+                            for (int i = 0; i < rows.Count(); i++)
                             {
-                                var itemMd1 = masterResponse1[i].ToArray();
+                                var row = rows[i].ToArray();
                                 bookingDates.Add(new Photographer.Models.BookingDateCal
                                 {
-                                    Date = Convert.ToDateTime(itemMd1[0].ToString()),
-                                    Count = Convert.ToInt32(itemMd1[1].ToString())
+                                    Date = Convert.ToDateTime(row[0].ToString()),
+                                    Count = Convert.ToInt32(row[1].ToString())
                                 });
                             }
                         }
@@ -296,10 +295,10 @@ namespace Photographer.Views
                     availDate.Color2 = "Black";
                     availDate.Booked = "0";
                     availDate.UnBooked = TotalQty.ToString();
-                    foreach (var datenonAvail in bookingDates)
+                    foreach (var booking in bookingDates)
                     {
-                        int bookQty = Convert.ToInt32(datenonAvail.Count);
-                        if (Convert.ToDateTime(currentDate).ToString("yyyy-MM-dd") == Convert.ToDateTime(datenonAvail.Date).ToString("yyyy-MM-dd"))
+                        int bookQty = booking.Count;
+                        if (currentDate.ToString("yyyy-MM-dd") == booking.Date.ToString("yyyy-MM-dd"))
                         {
                             var RemaingQty = TotalQty - bookQty;
                             availDate.Booked = bookQty.ToString();
@@ -325,16 +324,15 @@ namespace Photographer.Views
                 App.UnBooked = Convert.ToInt32(item.UnBooked);
                 var yr = PYear.SelectedItem.ToString();
                 var month = (PMonth.SelectedIndex + 1).ToString();
-                var daa = item.Day.ToString();
-                var DateSelected = yr + "/" + month + "/" + daa;
-                item.Date = Convert.ToDateTime(DateSelected.ToString());
+                var day = item.Day.ToString();
+                var DateSelected = yr + "/" + month + "/" + day;
+                item.Date = Convert.ToDateTime(DateSelected);
                 var cat = (OfficeCategoryList)Category.SelectedItem;
-                var colrStats = item.Color1;
                 if (cat != null)
                 {
                     App.Category_Name = cat.CategoryName;
                 }
-                if (colrStats == "Green")
+                if (item.Color1 == "Green")
                 {
                     await Navigation.PushAsync(new CalenderDetails(item.Date));
                 }

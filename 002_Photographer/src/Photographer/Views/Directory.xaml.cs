@@ -51,11 +51,11 @@ namespace Photographer.Views
             }
             try
             {
-                string jb = JsonConvert.SerializeObject(job);
-                var content = new StringContent(jb, Encoding.UTF8, "text/json");
+                string json = JsonConvert.SerializeObject(job);
+                var content = new StringContent(json, Encoding.UTF8, "text/json");
                 var client = new System.Net.Http.HttpClient();
                 client.BaseAddress = new Uri(App.RestUrl);
-                HttpResponseMessage response = await client.PostAsync(string.Format(App.RestUrl), content);
+                HttpResponseMessage response = await client.PostAsync(App.RestUrl, content);
                 string result = response.Content.ReadAsStringAsync().Result;
                 OnDataReceived(CallingPageId, result);
             }
@@ -77,18 +77,18 @@ namespace Photographer.Views
                 {
                     if (json["r_code"].ToString() == "100")
                     {
-                        List<OfficeCategoryList> StageList = new List<OfficeCategoryList>();
+                        List<OfficeCategoryList> CategoryList = new List<OfficeCategoryList>();
 
-                        var comments = JObject.Parse(json["r_data"].ToString())["result"][0].ToArray();
-                        for (int i = 0; i < comments.Count(); i++)
+                        var categories = JObject.Parse(json["r_data"].ToString())["result"][0].ToArray();
+                        for (int i = 0; i < categories.Count(); i++)
                         {
-                            var getDetail = comments[i].ToArray();
-                            OfficeCategoryList stage = new OfficeCategoryList();
-                            stage.Id = int.Parse(getDetail[0].ToString());
-                            stage.CategoryName = getDetail[1].ToString();
-                            StageList.Add(stage);
+                            var row = categories[i].ToArray();
+                            OfficeCategoryList category = new OfficeCategoryList();
+                            category.Id = int.Parse(row[0].ToString());
+                            category.CategoryName = row[1].ToString();
+                            CategoryList.Add(category);
                         }
-                        lstCategory.ItemsSource = StageList;
+                        lstCategory.ItemsSource = CategoryList;
                         stNoData.IsVisible = false;
                         lstCategory.IsVisible = true;
                     }

@@ -54,13 +54,13 @@ namespace Photographer.Views
 
             try
             {
-                var parm = JsonConvert.SerializeObject(job);
+                var json = JsonConvert.SerializeObject(job);
 
-                HttpContent newcontent = new StringContent(parm, Encoding.UTF8, "text/json");
-                HttpClient client1 = new HttpClient();
-                client1.BaseAddress = new Uri(App.RestUrl);
+                HttpContent content = new StringContent(json, Encoding.UTF8, "text/json");
+                HttpClient client = new HttpClient();
+                client.BaseAddress = new Uri(App.RestUrl);
 
-                HttpResponseMessage response = await client1.PostAsync(string.Format(App.RestUrl), newcontent);
+                HttpResponseMessage response = await client.PostAsync(App.RestUrl, content);
                 string res = response.Content.ReadAsStringAsync().Result;
                 OnDataReceived(res);
             }
@@ -81,18 +81,18 @@ namespace Photographer.Views
                 JObject joRslt = JObject.Parse(oj.ToString());
                 if (joRslt["r_code"].ToString() == "100")
                 {
-                    var data1 = JObject.Parse(joRslt["r_data"].ToString())["result"][0].ToArray();
-                    if (data1.Count() > 0)
+                    var rows = JObject.Parse(joRslt["r_data"].ToString())["result"][0].ToArray();
+                    if (rows.Count() > 0)
                     {
-                        for (int i = 0; i < data1.Count(); i++)
+                        for (int i = 0; i < rows.Count(); i++)
                         {
-                            var param = data1[i].ToArray();
-                            if (DateTime.TryParse(param[1].ToString(), out dt))
+                            var row = rows[i].ToArray();
+                            if (DateTime.TryParse(row[1].ToString(), out dt))
                             {
                                 bookingDates.Add(new BookingDateCal()
                                 {
                                     Date = dt,
-                                    Shift = param[2].ToString()
+                                    Shift = row[2].ToString()
                                 });
                             }
                         }
@@ -141,7 +141,7 @@ namespace Photographer.Views
                     {
                         foreach (var item in bookingDates)
                         {
-                            if (Convert.ToDateTime(day).ToString("yyyy-MM-dd") == Convert.ToDateTime(item.Date).ToString("yyyy-MM-dd"))
+                            if (day.ToString("yyyy-MM-dd") == item.Date.ToString("yyyy-MM-dd"))
                             {
                                 if (item.Shift.ToLower() == "morning")
                                 {

@@ -56,7 +56,7 @@ namespace Photographer.Views
                 var httpContent = new StringContent(stringPayload, Encoding.UTF8, "text/json");
                 var httpClient = new HttpClient();
                 httpClient.BaseAddress = new Uri(App.RestUrl);
-                var httpResponse = await httpClient.PostAsync(string.Format(App.RestUrl), httpContent);
+                var httpResponse = await httpClient.PostAsync(App.RestUrl, httpContent);
                 var responseContent = httpResponse.Content.ReadAsStringAsync().Result;
                 OnDataReceived(CallingPageId, responseContent);
             }

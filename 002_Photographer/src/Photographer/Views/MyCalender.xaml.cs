@@ -32,11 +32,11 @@ namespace Photographer.Views
 				DependencyService.Get<Syncfusion.SfCalendar.XForms.ICalendarDirection>().Forward();
 				DependencyService.Get<Syncfusion.SfCalendar.XForms.ICalendarDirection>().Backward();
 				InitializeComponent();
-				var Calender = new Syncfusion.SfCalendar.XForms.SfCalendar();
-				Content = Calender;
-				Calender.MinDate = new DateTime(2014, 04, 01);
-				Calender.MaxDate = new DateTime(DateTime.Now.Year + 6, 04, 01);
-				Content = Calender;
+				var calendar = new Syncfusion.SfCalendar.XForms.SfCalendar();
+				Content = calendar;
+				calendar.MinDate = new DateTime(2014, 04, 01);
+				calendar.MaxDate = new DateTime(DateTime.Now.Year + 6, 04, 01);
+				Content = calendar;
 				var monthLabelSettings = new Syncfusion.SfCalendar.XForms.MonthLabelSettings()
 				{
 					DateFormat = "dd",
@@ -52,19 +52,18 @@ namespace Photographer.Views
 					SelectedDayTextColor = Color.FromHex("#000000"),
 					MonthLabelSettings = monthLabelSettings
 				};
-				Calender.MonthViewSettings = monthViewSettings;
-				Content = Calender;
-				Calender.ViewMode = Syncfusion.SfCalendar.XForms.ViewMode.YearView;
-				Content = Calender;
-				Calender.TransitionMode = Syncfusion.SfCalendar.XForms.TransitionMode.Card;
-				Content = Calender;
-				Calender.ShowInlineEvents = true;
+				calendar.MonthViewSettings = monthViewSettings;
+				Content = calendar;
+				calendar.ViewMode = Syncfusion.SfCalendar.XForms.ViewMode.YearView;
+				Content = calendar;
+				calendar.TransitionMode = Syncfusion.SfCalendar.XForms.TransitionMode.Card;
+				Content = calendar;
+				calendar.ShowInlineEvents = true;
 				Init(Id);
 			}
 			catch (Exception ex)
 			{
-				var toast = Toast.MakeText(global::Android.App.Application.Context, "system is offline", ToastLength.Long);
-				toast.Show();
+				Toast.MakeText(global::Android.App.Application.Context, "system is offline", ToastLength.Long).Show();
 			}
 		}
 
@@ -82,8 +81,7 @@ namespace Photographer.Views
 			}
 			catch (Exception ex)
 			{
-				var toast = Toast.MakeText(global::Android.App.Application.Context, "system is offline", ToastLength.Long);
-				toast.Show();
+				Toast.MakeText(global::Android.App.Application.Context, "system is offline", ToastLength.Long).Show();
 			}
 
 		}
@@ -98,30 +96,26 @@ namespace Photographer.Views
 			if (!(App.CheckConnection()))
 			{
 
-				var toast = Toast.MakeText(global::Android.App.Application.Context, "system is offline", ToastLength.Long);
-				toast.Show();
+				Toast.MakeText(global::Android.App.Application.Context, "system is offline", ToastLength.Long).Show();
 				return;
 			}
 			try
 			{
-				var response = JsonConvert.SerializeObject(job);
+				var json = JsonConvert.SerializeObject(job);
 
-				HttpContent PostContent = new StringContent(response, Encoding.UTF8, "text/json");
+				HttpContent content = new StringContent(json, Encoding.UTF8, "text/json");
 
 				var client = new HttpClient();
 
 				client.BaseAddress = new Uri(App.RestUrl);
 
-				var uri = string.Format(App.RestUrl);
-
-				var result = (await client.PostAsync(uri, PostContent)).Content.ReadAsStringAsync().Result;
+				var result = (await client.PostAsync(App.RestUrl, content)).Content.ReadAsStringAsync().Result;
 
 				OnDataReceived(result);
 			}
 			catch (Exception ex)
 			{
-				var toast = Toast.MakeText(global::Android.App.Application.Context, "system is offline", ToastLength.Long);
-				toast.Show();
+				Toast.MakeText(global::Android.App.Application.Context, "system is offline", ToastLength.Long).Show();
 			}
 		}
 
@@ -134,18 +128,18 @@ namespace Photographer.Views
 				if (jsonObject["r_code"].ToString() == "100")
 				{
 					bookingDates = new List<DateTime>();
-					var title = JObject.Parse(jsonObject["r_data"].ToString())["result"][0].ToArray();
+					var bookings = JObject.Parse(jsonObject["r_data"].ToString())["result"][0].ToArray();
 
-					for (int i = 0; i < title.Count(); i++)
+					for (int i = 0; i < bookings.Count(); i++)
 					{
-						string[] a1 = title[i].ToArray()[1].ToString().Split('/');
+						string[] dateParts = bookings[i].ToArray()[1].ToString().Split('/');
 
-						DateTime _d = new DateTime(int.Parse(a1[2]), int.Parse(a1[1]), int.Parse(a1[0]));
+						DateTime date = new DateTime(int.Parse(dateParts[2]), int.Parse(dateParts[1]), int.Parse(dateParts[0]));
 
-						bookingDates.Add(_d);
+						bookingDates.Add(date);
 					}
 
-					var Calender = (Syncfusion.SfCalendar.XForms.SfCalendar)Content;
+					var calendar = (Syncfusion.SfCalendar.XForms.SfCalendar)Content;
 
 					List<DateTime> dateTimes = new List<DateTime>();
 
@@ -157,16 +151,15 @@ namespace Photographer.Views
 
 						}
 
-						Calender.BlackoutDates = dateTimes;
+						calendar.BlackoutDates = dateTimes;
 
-						Content = Calender;
+						Content = calendar;
 					}
 				}
 			}
 			catch (Exception ex)
 			{
-				var toast = Toast.MakeText(global::Android.App.Application.Context, "system is offline", ToastLength.Long);
-				toast.Show();
+				Toast.MakeText(global::Android.App.Application.Context, "system is offline", ToastLength.Long).Show();
 			}
 		}
 

@@ -18,7 +18,7 @@ namespace Photographer.Views
         public string Shift = "";
         public string ShiftName = "";
         int oldqty = 0;
-        int ssCat;
+        int categoryId;
         List<BookingList> lstBooking;
         StringBuilder sb;
         public string Date1;
@@ -52,7 +52,6 @@ namespace Photographer.Views
                 else if (BookingStatus == "3")
                 {
                     btnBook.Text = "Update";
-                    lstBooking = new List<BookingList>();
                     lstBooking = App.GetBookingList;
                     dtDate.MinimumDate = new DateTime(App.BookingDate.Year, App.BookingDate.Month, App.BookingDate.Day);
                     dtDate.Date = new DateTime(App.BookingDate.Year, App.BookingDate.Month, App.BookingDate.Day);
@@ -74,7 +73,7 @@ namespace Photographer.Views
                     if (!string.IsNullOrWhiteSpace(lstBooking[0].Category))
                     {
                         Category.SelectedItem = lstBooking[0].Category;
-                        ssCat = lstBooking[0].CategoryId;
+                        categoryId = lstBooking[0].CategoryId;
                     }
                     lblCategory.IsVisible = false;
                     Category.IsVisible = false;
@@ -109,7 +108,7 @@ namespace Photographer.Views
             dynamic job = new JObject();
             job["srvcID"] = "F200";
             job["eventID"] = "GET_REMAININGQTYCATEGORYWISE";
-            job["Category"] = ssCat;
+            job["Category"] = categoryId;
             job["mid"] = App.Amid;
             job["booking_date"] = dtDate.Date.ToString("yyyy-MM-dd");
             CallService("CheckCategoryWiseQty", job);
@@ -195,8 +194,8 @@ namespace Photographer.Views
                             job["srvcID"] = "F100";
                             job["eventID"] = "BOOK_EQUIPMENT";
                             job["booking_time"] = dtTime.Time.ToString();
-                            OfficeCategoryList oid = (OfficeCategoryList)Category.SelectedItem;
-                            job["Category"] = oid.Id;
+                            OfficeCategoryList category = (OfficeCategoryList)Category.SelectedItem;
+                            job["Category"] = category.Id;
 
                             job["booking_date"] = dtDate.Date.ToString("yyyy-MM-dd");
                             job["qty"] = txtQty.Text;
@@ -275,14 +274,14 @@ namespace Photographer.Views
 
             try
             {
-                dynamic jsonObject = Newtonsoft.Json.JsonConvert.SerializeObject(job);
-                StringContent cont = new StringContent(jsonObject, Encoding.UTF8, "text/json");
+                string json = Newtonsoft.Json.JsonConvert.SerializeObject(job);
+                StringContent content = new StringContent(json, Encoding.UTF8, "text/json");
 
                 var client = new HttpClient();
                 client.BaseAddress = new Uri(App.RestUrl);
-                var res = await client.PostAsync(string.Format(App.RestUrl), cont);
-                string ojj = res.Content.ReadAsStringAsync().Result;
-                OnDataReceived(CallingPageId, ojj);
+                var response = await client.PostAsync(App.RestUrl, content);
+                string result = response.Content.ReadAsStringAsync().Result;
+                OnDataReceived(CallingPageId, result);
             }
             catch (Exception)
             {
@@ -324,28 +323,28 @@ namespace Photographer.Views
                 {
                     if (jsonDataObject["r_code"].ToString() == "100")
                     {
-                        List<OfficeCategoryList> location = new List<OfficeCategoryList>();
-                        JToken[] jtok = JObject.Parse(jsonDataObject["r_data"].ToString())["result"][0].ToArray();
-                        if (jtok.Count() > 0)
+                        List<OfficeCategoryList> categories = new List<OfficeCategoryList>();
+                        JToken[] rows = JObject.Parse(jsonDataObject["r_data"].ToString())["result"][0].ToArray();
+                        if (rows.Count() > 0)
                         {
-                            for (int i = 0; i < jtok.Count(); i++)
+                            for (int i = 0; i < rows.Count(); i++)
                             {
                                 #region Category List
-                                JToken[] jCat = jtok[i].ToArray();
-                                location.Add(new OfficeCategoryList()
+                                JToken[] row = rows[i].ToArray();
+                                categories.Add(new OfficeCategoryList()
                                 {
 
-                                    Id = Int32.Parse(jCat[0].ToString()),
-                                    CategoryName = jCat[1].ToString(),
+                                    Id = Int32.Parse(row[0].ToString()),
+                                    CategoryName = row[1].ToString(),
                                 });
                                 #endregion
 
 
                             }
 
-                            Category.ItemsSource = location;
+                            Category.ItemsSource = categories;
 
-                            App.GetOfcCatList = location;
+                            App.GetOfcCatList = categories;
 
                         }
                     }
@@ -358,7 +357,7 @@ namespace Photographer.Views
                         int itotRemain = 0;
                         int idiff = 0;
                         int totqty = int.Parse(JObject.Parse(jsonDataObject["r_data"][0].ToString())["result"][0][0][0].ToString());
-                        int perday = int.Parse(totqty.ToString());
+                        int perday = totqty;
 
                         JObject json = JObject.Parse(jsonDataObject["r_data"][1].ToString());
 
@@ -375,7 +374,7 @@ namespace Photographer.Views
                                 for (int k = 0; k < jqty.Count(); k++)
                                 {
                                     string getqty = jqty[k][0].ToString();
-                                    itotRemain = itotRemain + int.Parse(getqty.ToString());
+                                    itotRemain = itotRemain + int.Parse(getqty);
                                 }
                             }
                         }
@@ -399,8 +398,8 @@ namespace Photographer.Views
                 dynamic job = new JObject();
                 job["srvcID"] = "F200";
                 job["eventID"] = "GET_REMAININGQTYCATEGORYWISE";
-                OfficeCategoryList oid = (OfficeCategoryList)Category.SelectedItem;
-                if (oid == null)
+                OfficeCategoryList category = (OfficeCategoryList)Category.SelectedItem;
+                if (category == null)
                 {
                     job["Category"] = BookingPage.CategoryId;
                     job["mid"] = App.Amid;
@@ -409,7 +408,7 @@ namespace Photographer.Views
                 }
                 else
                 {
-                    job["Category"] = oid.Id;
+                    job["Category"] = category.Id;
                     job["mid"] = App.Amid;
                     job["booking_date"] = dtDate.Date.ToString("yyyy-MM-dd");
                     CallService("CheckCategoryWiseQty", job);
