@@ -66,12 +66,12 @@ namespace Photographer.Views
             }
             try
             {
-                dynamic JSONDataString = JsonConvert.SerializeObject(job);
-                var content = new StringContent(JSONDataString, Encoding.UTF8, "text/json");
+                string json = JsonConvert.SerializeObject(job);
+                var content = new StringContent(json, Encoding.UTF8, "text/json");
 
                 var http = new HttpClient { BaseAddress = new Uri(App.RestUrl) };
 
-                var response = await http.PostAsync(string.Format(App.RestUrl), content);
+                var response = await http.PostAsync(App.RestUrl, content);
                 var data = response.Content.ReadAsStringAsync().Result;
                 OnDataReceived(data);
 
@@ -90,18 +90,14 @@ namespace Photographer.Views
                 if (JsonValue["r_code"].ToString() == "100")
                 {
                     List<StolenList> CurrentStolen = new List<StolenList>();
-                    var JSON_SKILL_TEMP_DATA = JsonValue["r_data"];
-                    var JSON_SKILL_DATA = Newtonsoft.Json.Linq.JObject.Parse(JSON_SKILL_TEMP_DATA.ToString());
-                    var userDetails = JSON_SKILL_DATA["result"][0].ToArray();
+                    var data = Newtonsoft.Json.Linq.JObject.Parse(JsonValue["r_data"].ToString());
+                    var stolenItems = data["result"][0].ToArray();
 
-                    int nrFieldsInCurrentStolen;
-                    nrFieldsInCurrentStolen = userDetails.Count();
-
-                    for (int nrOfStolen = 0; nrOfStolen < nrFieldsInCurrentStolen; nrOfStolen++)
+                    for (int i = 0; i < stolenItems.Count(); i++)
                     {
-                        var myDetails = userDetails[nrOfStolen].ToArray();
+                        var row = stolenItems[i].ToArray();
 
-                        CurrentStolen.Add(new StolenList { Id = int.Parse(myDetails[0].ToString()), mid = int.Parse(myDetails[1].ToString()), Name = myDetails[2].ToString(), Description = myDetails[3].ToString(), SrNo = myDetails[4].ToString(), ProductNo = myDetails[5].ToString() });
+                        CurrentStolen.Add(new StolenList { Id = int.Parse(row[0].ToString()), mid = int.Parse(row[1].ToString()), Name = row[2].ToString(), Description = row[3].ToString(), SrNo = row[4].ToString(), ProductNo = row[5].ToString() });
                        
                     }
 

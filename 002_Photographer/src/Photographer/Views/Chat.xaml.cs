@@ -22,7 +22,7 @@ namespace Photographer.Views
         const int _SAMPLE_ID = 1;
         private int _secondsToDelivery;
 
-        List<ChatList> fcl;
+        List<ChatList> messages;
         public string username;
         object showing = new object(); // this showing of the page: the poll started in it runs until the page disappears
         public Chat(string name)
@@ -30,7 +30,7 @@ namespace Photographer.Views
 
             try
             {
-                fcl = new List<ChatList>();
+                messages = new List<ChatList>();
                 InitStatus();
 
                 username = name;
@@ -56,7 +56,7 @@ namespace Photographer.Views
             job["mid"] = App.Amid;
             job["to_from_id"] = App.Umid;
             CallService("UPDATE_CLEARCHAT", job);
-            fcl.Clear();
+            messages.Clear();
             lstMsg.ItemsSource = "";
         }
         public void InitStatus()
@@ -126,10 +126,10 @@ namespace Photographer.Views
         }
         public void goToBrowser(object sender, EventArgs e)
         {
-            string check = TrimText.trim(((ChatList)lstMsg.SelectedItem).Message);
-            if (check.Contains("http://") || check.Contains("https://"))
+            string link = TrimText.trim(((ChatList)lstMsg.SelectedItem).Message);
+            if (link.Contains("http://") || link.Contains("https://"))
             {
-                Device.OpenUri(new Uri((check)));
+                Device.OpenUri(new Uri(link));
                  
             }
         }
@@ -208,12 +208,11 @@ namespace Photographer.Views
             }
             try
             {
-                var data = JsonConvert.SerializeObject(job);
-                var content = new StringContent(data, Encoding.UTF8, "text/json");
+                var json = JsonConvert.SerializeObject(job);
+                var content = new StringContent(json, Encoding.UTF8, "text/json");
                 HttpClient client = new HttpClient();
                 client.BaseAddress = new Uri(App.RestUrl);
-                string url1 = String.Format(App.RestUrl);
-                HttpResponseMessage response = await client.PostAsync(url1, content);
+                HttpResponseMessage response = await client.PostAsync(App.RestUrl, content);
                 string result = response.Content.ReadAsStringAsync().Result;
 
                 OnDataReceived(CallingPageId, result);
@@ -226,9 +225,9 @@ namespace Photographer.Views
 
         public void RefreshData()
         {
-            lstMsg.ItemsSource = fcl;
-            var ss = lstMsg.ItemsSource.Cast<Object>().DefaultIfEmpty().LastOrDefault();
-            lstMsg.ScrollTo(ss, ScrollToPosition.MakeVisible, true);
+            lstMsg.ItemsSource = messages;
+            var last = lstMsg.ItemsSource.Cast<Object>().DefaultIfEmpty().LastOrDefault();
+            lstMsg.ScrollTo(last, ScrollToPosition.MakeVisible, true);
             lstMsg.IsRefreshing = true;
         }
         public void OnDataReceived(string CallingPageId, object oj)
@@ -243,31 +242,31 @@ namespace Photographer.Views
                 {
                     if (data["r_code"].ToString() == "100")
                     {
-                        var Dataobj2 = JObject.Parse(data["r_data"].ToString())["result"][0].ToArray();
-                        for (int i = 0; i < Dataobj2.Count(); i++)
+                        var rows = JObject.Parse(data["r_data"].ToString())["result"][0].ToArray();
+                        for (int i = 0; i < rows.Count(); i++)
                         {
-                            var Dataobj3 = Dataobj2[i].ToArray();
-                            if (Dataobj3[1].ToString() == "SENT")
+                            var row = rows[i].ToArray();
+                            if (row[1].ToString() == "SENT")
                             {
-                                if (!Dataobj3[5].ToString().Equals("1"))
+                                if (!row[5].ToString().Equals("1"))
                                 {
-                                    fcl.Add(new ChatList
+                                    messages.Add(new ChatList
                                     {
-                                        Id = int.Parse(Dataobj3[0].ToString()),
-                                        Message = Dataobj3[3].ToString(),
+                                        Id = int.Parse(row[0].ToString()),
+                                        Message = row[3].ToString(),
                                         IsReceiver = false,
                                         IsSender = true
                                     });
                                 }
                             }
-                            else if (Dataobj3[1].ToString() == "INBOX")
+                            else if (row[1].ToString() == "INBOX")
                             {
-                                if (!Dataobj3[5].ToString().Equals("1"))
+                                if (!row[5].ToString().Equals("1"))
                                 {
-                                    fcl.Add(new ChatList
+                                    messages.Add(new ChatList
                                     {
-                                        Id = int.Parse(Dataobj3[0].ToString()),
-                                        Message = Dataobj3[3].ToString(),
+                                        Id = int.Parse(row[0].ToString()),
+                                        Message = row[3].ToString(),
                                         IsReceiver = true,
                                         IsSender = false
                                     });
@@ -277,9 +276,9 @@ namespace Photographer.Views
 
 
                         }
-                        lstMsg.ItemsSource = fcl;
+                        lstMsg.ItemsSource = messages;
 
-                        App.GetChatLists = fcl.ToList();
+                        App.GetChatLists = messages.ToList();
                         var last = lstMsg.ItemsSource.Cast<Object>().DefaultIfEmpty().LastOrDefault();
                         lstMsg.ScrollTo(last, ScrollToPosition.MakeVisible, true);
                     }
@@ -295,29 +294,29 @@ namespace Photographer.Views
                     if (data["r_code"].ToString() == "100")
                     {
 
-                        var Dataobj2 = JObject.Parse(data["r_data"].ToString())["result"][0].ToArray();
+                        var rows = JObject.Parse(data["r_data"].ToString())["result"][0].ToArray();
 
-                        if (Dataobj2.Count() > 0)
+                        if (rows.Count() > 0)
                         {
-                            for (int i = 0; i < Dataobj2.Count(); i++)
+                            for (int i = 0; i < rows.Count(); i++)
                             {
-                                var Dataobj3 = Dataobj2[i].ToArray();
-                                if (Dataobj3[1].ToString() == "SENT")
+                                var row = rows[i].ToArray();
+                                if (row[1].ToString() == "SENT")
                                 {
-                                    fcl.Add(new ChatList
+                                    messages.Add(new ChatList
                                     {
-                                        Id = int.Parse(Dataobj3[0].ToString()),
-                                        Message = Dataobj3[3].ToString(),
+                                        Id = int.Parse(row[0].ToString()),
+                                        Message = row[3].ToString(),
                                         IsReceiver = false,
                                         IsSender = true
                                     });
                                 }
-                                else if (Dataobj3[1].ToString() == "INBOX")
+                                else if (row[1].ToString() == "INBOX")
                                 {
-                                    fcl.Add(new ChatList
+                                    messages.Add(new ChatList
                                     {
-                                        Id = int.Parse(Dataobj3[0].ToString()),
-                                        Message = Dataobj3[3].ToString(),
+                                        Id = int.Parse(row[0].ToString()),
+                                        Message = row[3].ToString(),
                                         IsReceiver = true,
                                         IsSender = false
                                     });
@@ -329,9 +328,9 @@ namespace Photographer.Views
                             }
 
                             lstMsg.ItemsSource = null;
-                            lstMsg.ItemsSource = fcl;
+                            lstMsg.ItemsSource = messages;
 
-                            App.GetChatLists = fcl.ToList();
+                            App.GetChatLists = messages.ToList();
                             var last = lstMsg.ItemsSource.Cast<Object>().Last();
                             lstMsg.ScrollTo(last, ScrollToPosition.MakeVisible, true);
                         }
@@ -348,18 +347,18 @@ namespace Photographer.Views
                 {
                     if (data["r_code"].ToString() == "100" && data["r_data"].ToString() == "Success")
                     {
-                        fcl.Add(new ChatList
+                        messages.Add(new ChatList
                         {
-                            Id = int.Parse(_SAMPLE_ID.ToString()),
+                            Id = _SAMPLE_ID,
                             Message = txtmsg.Text.ToString(),
                             IsReceiver = false,
                             IsSender = true
                         });
 
                         lstMsg.ItemsSource = null;
-                        lstMsg.ItemsSource = fcl;
+                        lstMsg.ItemsSource = messages;
 
-                        App.GetChatLists = fcl.ToList();
+                        App.GetChatLists = messages.ToList();
                         var last = lstMsg.ItemsSource.Cast<Object>().DefaultIfEmpty().LastOrDefault();
                         lstMsg.ScrollTo(last, ScrollToPosition.MakeVisible, true);
                         txtmsg.Text = null;

@@ -42,15 +42,15 @@ namespace Photographer.Views
                 lblCategoryName.SetBinding(Label.TextProperty, "CategoryName");
                 layout.Children.Add(lblCategoryName);
 
-                var e2 = new Entry
+                var qtyEntry = new Entry
                 {
                     FontSize = 15,
                     WidthRequest = 50,
                     Keyboard = Keyboard.Numeric,
                     IsEnabled = false
                 };
-                e2.SetBinding(Entry.TextProperty, "Qty");
-                layout.Children.Add(e2);
+                qtyEntry.SetBinding(Entry.TextProperty, "Qty");
+                layout.Children.Add(qtyEntry);
 
                 var btnCatEdit = new Button();
                 btnCatEdit.Clicked += OnEdit;

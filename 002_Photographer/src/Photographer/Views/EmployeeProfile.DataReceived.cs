@@ -82,8 +82,8 @@ namespace Photographer.Views
                         txtCompanyadd.Text = js[1].ToString();
                         txtAboutUs.Text = js[8].ToString();
                         string netText = js[8].ToString().Replace(Environment.NewLine, "\n");
-                        int height = netText.Length;
-                        int NewSize = 30 * (height / 30);
+                        int length = netText.Length;
+                        int NewSize = 30 * (length / 30);
                         if (NewSize > 80)
                         {
                             txtAboutUs.HeightRequest = NewSize;
@@ -124,7 +124,7 @@ namespace Photographer.Views
                         }
                         else
                         {
-                            base64Image = js[0].ToString().ToString();
+                            base64Image = js[0].ToString();
                             byte[] Base64Stream = Convert.FromBase64String(base64Image);
                             Image1.Source = ImageSource.FromStream(() => new MemoryStream(Base64Stream));
                         }

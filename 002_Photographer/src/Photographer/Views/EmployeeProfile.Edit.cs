@@ -55,13 +55,13 @@ namespace Photographer.Views
                     btnEdit1.IsVisible = false;
                     stConfirmPwrd.IsVisible = false;
 
-                    dynamic JSResponse = new Newtonsoft.Json.Linq.JObject();
+                    dynamic body = new Newtonsoft.Json.Linq.JObject();
 
-                    JSResponse["srvcID"] = "F100";
-                    JSResponse["eventID"] = "UPDATE_EMPPROFILE";
-                    JSResponse["name"] = txtname.Text != "" ? txtname.Text : "";
-                    JSResponse["company_name"] = txtCompanyName.Text != "" ? txtCompanyName.Text : "";
-                    JSResponse["address"] = txtCompanyadd.Text != "" ? txtCompanyadd.Text : "";
+                    body["srvcID"] = "F100";
+                    body["eventID"] = "UPDATE_EMPPROFILE";
+                    body["name"] = txtname.Text != "" ? txtname.Text : "";
+                    body["company_name"] = txtCompanyName.Text != "" ? txtCompanyName.Text : "";
+                    body["address"] = txtCompanyadd.Text != "" ? txtCompanyadd.Text : "";
 
                     if (StateId.ToString() == "0")
                         st_id = StateId.ToString();
@@ -69,18 +69,18 @@ namespace Photographer.Views
                     else
                         st_id = (StateId.ToString() != "") ? StateId.ToString() : "";
 
-                    JSResponse["state_id"] = st_id;
-                    JSResponse["website"] = txtWebsite.Text != "" ? txtWebsite.Text : ""; ;
-                    JSResponse["email"] = txtEmail.Text != "" ? txtEmail.Text : ""; ;
-                    JSResponse["AboutUs"] = txtAboutUs.Text != "" ? txtAboutUs.Text : ""; ;
+                    body["state_id"] = st_id;
+                    body["website"] = txtWebsite.Text != "" ? txtWebsite.Text : ""; ;
+                    body["email"] = txtEmail.Text != "" ? txtEmail.Text : ""; ;
+                    body["AboutUs"] = txtAboutUs.Text != "" ? txtAboutUs.Text : ""; ;
                     if (ImageBase64 == null)
-                    { JSResponse["Image"] = base64Image; }
-                    else { JSResponse["Image"] = ImageBase64; }
+                    { body["Image"] = base64Image; }
+                    else { body["Image"] = ImageBase64; }
 
-                    JSResponse["mid"] = App.Amid;
-                    JSResponse["password"] = txtPassword.Text;
+                    body["mid"] = App.Amid;
+                    body["password"] = txtPassword.Text;
 
-                    CallService("EditEmpProfile", JSResponse);
+                    CallService("EditEmpProfile", body);
 
                 }
                 else
@@ -99,7 +99,7 @@ namespace Photographer.Views
         {
             try
             {
-                if (Category.SelectedIndex.ToString() == "-1")
+                if (Category.SelectedIndex == -1)
                 {
                     DisplayAlert("Alert", "Please Select Category", "OK");
                     return false;

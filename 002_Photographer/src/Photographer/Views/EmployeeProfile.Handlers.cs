@@ -18,8 +18,8 @@ namespace Photographer.Views
             {
                 if (IsValidCat())
                 {
-                    int selIdx = -1;
-                    if (int.TryParse(Category.SelectedIndex.ToString(), out selIdx) && selIdx != -1)
+                    int selIdx = Category.SelectedIndex;
+                    if (selIdx != -1)
                     {
                         Category.Title = "Category";
                         dispCategory.IsVisible = true;
@@ -65,9 +65,7 @@ namespace Photographer.Views
             using (var ms = new MemoryStream())
             {
                 input.CopyTo(ms);
-                var data = ms.ToArray();
-                var retVal = Convert.ToBase64String(data);
-                return retVal;
+                return Convert.ToBase64String(ms.ToArray());
             }
         }
         /// <summary>
@@ -90,13 +88,8 @@ namespace Photographer.Views
                     return;
                 using (var myimage = file.GetStream())
                     ImageBase64 = StreamToBase64String(myimage);
-                var printbasestring = ImageBase64.Length;
 
-                Image1.Source = ImageSource.FromStream(() =>
-                {
-                    var stream = file.GetStream();
-                    return stream;
-                });
+                Image1.Source = ImageSource.FromStream(() => file.GetStream());
             }
             catch (Exception)
             {
@@ -119,7 +112,7 @@ namespace Photographer.Views
 
         public void goToLink(object sender, System.EventArgs e)
         {
-            var linkClicked = TrimText.trim(txtAboutUs1.Text.ToString());
+            var linkClicked = TrimText.trim(txtAboutUs1.Text);
             if (linkClicked.Contains("http://") || linkClicked.Contains("https://"))
             {
                 Device.OpenUri(new Uri(linkClicked));

@@ -105,12 +105,12 @@ namespace Photographer.Views
         {
             try
             {
-                dynamic job1 = new JObject();
-                job1["srvcID"] = "F200";
-                job1["eventID"] = "GET_EMPPROFILE";
-                job1["mid"] = App.Amid;
+                dynamic job = new JObject();
+                job["srvcID"] = "F200";
+                job["eventID"] = "GET_EMPPROFILE";
+                job["mid"] = App.Amid;
              
-                CallService("BindProfileDetails", job1);
+                CallService("BindProfileDetails", job);
             }
             catch (Exception)
             {
@@ -130,14 +130,12 @@ namespace Photographer.Views
             {
                 try
                 {
-                    dynamic data = job;
-                    var json = JsonConvert.SerializeObject(data);
+                    var json = JsonConvert.SerializeObject(job);
                     var requestContent = new StringContent(json, Encoding.UTF8, "text/json");
 
-                    HttpClient hcl = new HttpClient();
-                    hcl.BaseAddress = new Uri(App.RestUrl);
-                    var url = string.Format(App.RestUrl);
-                    var response = (await hcl.PostAsync(url, requestContent)).Content.ReadAsStringAsync().Result;
+                    HttpClient client = new HttpClient();
+                    client.BaseAddress = new Uri(App.RestUrl);
+                    var response = (await client.PostAsync(App.RestUrl, requestContent)).Content.ReadAsStringAsync().Result;
                     OnDataReceived(CallingPageId, response);
 
 

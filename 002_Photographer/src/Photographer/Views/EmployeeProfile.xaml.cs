@@ -35,7 +35,7 @@ namespace Photographer.Views
             InitMasters();
             BindEmpProfile();
             loadEmpImages();
-            LoadCategoeyList();
+            LoadCategoryList();
             ofcList = new List<OfficeCategoryList>();
 
         }
@@ -53,7 +53,7 @@ namespace Photographer.Views
         public void OnEdit(object sender, System.EventArgs e)
         {
                 var button = (Button)sender;
-                var event_id = button.CommandParameter;
+                var id = button.CommandParameter;
                 var stack = (StackLayout)button.Parent;
                 var entry = (Entry)stack.Children[1];
                 var editbtn = (Button)stack.Children[2];
@@ -74,7 +74,7 @@ namespace Photographer.Views
                     body["eventID"] = "EDIT_QTY";
                     body["qty"] = editvalue;
                     body["mid"] = App.Amid;
-                    body["id"] = event_id.ToString();
+                    body["id"] = id.ToString();
 
                     CallService("editQty", body);
 
@@ -82,7 +82,7 @@ namespace Photographer.Views
                 }
         }
 
-        private void LoadCategoeyList()
+        private void LoadCategoryList()
         {
                 dynamic body = new JObject();
                 body["srvcID"] = "F200";

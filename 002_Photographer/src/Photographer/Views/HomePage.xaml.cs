@@ -71,12 +71,11 @@ namespace Photographer.Views
             try
             {
               
-                    dynamic json = JsonConvert.SerializeObject(job);
+                    string json = JsonConvert.SerializeObject(job);
                     var content = new StringContent(json, Encoding.UTF8, "text/json");
                     var client = new HttpClient();
                     client.BaseAddress = new Uri(App.RestUrl);
-                    string url = String.Format(App.RestUrl);
-                    var result = await client.PostAsync(url, content);
+                    var result = await client.PostAsync(App.RestUrl, content);
                     String response = result.Content.ReadAsStringAsync().Result;
                      OnDataReceived(response);
 
@@ -98,10 +97,10 @@ namespace Photographer.Views
                 {
                     JObject resobj = JObject.Parse(json["r_data"].ToString());
 
-                    JToken[] Value = resobj["result"][0].ToArray();
-                    JToken[] Result = Value[0].ToArray();                 
-                    txtName.Text = Result[0].ToString();
-                    txtlocation.Text = Result[1].ToString();
+                    JToken[] rows = resobj["result"][0].ToArray();
+                    JToken[] row = rows[0].ToArray();                 
+                    txtName.Text = row[0].ToString();
+                    txtlocation.Text = row[1].ToString();
 
                 }
             

@@ -23,12 +23,11 @@ namespace Photographer.Views
         {
             try
             {
-                StolenList o = new StolenList();
-                o = App.GetStolenList.Single(e => e.Id == Code);
-                lblName.Text = o.Name;
-                lblDescription.Text = o.Description;
-                lblSrNo.Text = o.SrNo;
-                lblProductNo.Text = o.ProductNo;
+                StolenList item = App.GetStolenList.Single(e => e.Id == Code);
+                lblName.Text = item.Name;
+                lblDescription.Text = item.Description;
+                lblSrNo.Text = item.SrNo;
+                lblProductNo.Text = item.ProductNo;
             }
             catch (Exception)
             {

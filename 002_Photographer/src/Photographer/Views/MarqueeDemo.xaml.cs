@@ -49,12 +49,11 @@ namespace Photographer.Views
             try
             {
                 var data = JsonConvert.SerializeObject(job);
-                StringContent queryString = new StringContent(data, System.Text.Encoding.UTF8, "text/json");
+                StringContent content = new StringContent(data, System.Text.Encoding.UTF8, "text/json");
 
-                HttpClient c = new HttpClient();
-                c.BaseAddress = new Uri(App.RestUrl);
-                String url = String.Format(App.RestUrl);
-                var response = await c.PostAsync(url, queryString);
+                HttpClient client = new HttpClient();
+                client.BaseAddress = new Uri(App.RestUrl);
+                var response = await client.PostAsync(App.RestUrl, content);
                 String serviceListResult = response.Content.ReadAsStringAsync().Result;
 
                 OnDataReceived(serviceListResult);

@@ -77,13 +77,12 @@ namespace Photographer.Views
             {
                 try
                 {
-                    string content = JsonConvert.SerializeObject(job);
-                    var c = new StringContent(content, Encoding.UTF8, "text/json");
+                    string json = JsonConvert.SerializeObject(job);
+                    var content = new StringContent(json, Encoding.UTF8, "text/json");
 
                     var client = new HttpClient();
                     client.BaseAddress = new Uri(App.RestUrl);
-                    string url = string.Format(App.RestUrl);
-                    var response = await client.PostAsync(url, c);
+                    var response = await client.PostAsync(App.RestUrl, content);
                     var responseString = response.Content.ReadAsStringAsync().Result;
                     OnDataReceived(responseString);
 

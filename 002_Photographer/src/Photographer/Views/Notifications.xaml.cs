@@ -158,7 +158,7 @@ namespace Photographer.Views
                 var httpContent = new StringContent(json, Encoding.UTF8, "text/json");
                 var httpClient = new HttpClient();
                 httpClient.BaseAddress = new Uri(App.RestUrl);
-                var response = await httpClient.PostAsync(string.Format(App.RestUrl), httpContent);
+                var response = await httpClient.PostAsync(App.RestUrl, httpContent);
                 var result = response.Content.ReadAsStringAsync().Result;
                 OnDataReceived(CallingPageId, result);
             }
@@ -180,17 +180,15 @@ namespace Photographer.Views
                     if (job["r_code"].ToString() == "100")
                     {
                         JObject table = JObject.Parse(job["r_data"].ToString());
-                        var arr = table["result"][0];
-                        var MyOrders = arr.ToArray();
-                        int count = MyOrders.Count();
+                        var rows = table["result"][0].ToArray();
+                        int count = rows.Count();
                         if (count > 0)
                         {
                             for (int i = 0; i < count; i++)
                             {
-                                var Progress = MyOrders[i];
-                                var obj = Progress.ToArray();
-                                senderName = obj[1].ToString();
-                                senderId = obj[0].ToString();
+                                var row = rows[i].ToArray();
+                                senderName = row[1].ToString();
+                                senderId = row[0].ToString();
                             }
                         }
                     }
@@ -200,24 +198,22 @@ namespace Photographer.Views
                 {
                     if (job["r_code"].ToString() == "100")
                     {
-                        System.Collections.Generic.List<ChatList> Progress = new System.Collections.Generic.List<ChatList>();
+                        System.Collections.Generic.List<ChatList> chats = new System.Collections.Generic.List<ChatList>();
 
                         JObject table = JObject.Parse(job["r_data"].ToString());
-                        var arr = table["result"][0];
-                        var MyOrders = arr.ToArray();
-                        int count = MyOrders.Count();
+                        var rows = table["result"][0].ToArray();
+                        int count = rows.Count();
                         if (count > 0)
                         {
                             for (int i = 0; i < count; i++)
                             {
-                                var ob11 = MyOrders[i];
-                                var obj = ob11.ToArray();
-                                senderId = obj[0].ToString();
-                                senderName = obj[1].ToString();
+                                var row = rows[i].ToArray();
+                                senderId = row[0].ToString();
+                                senderName = row[1].ToString();
 
-                                Progress.Add(new ChatList() { ReceiverId = "0", ReceiverName = "0", SenderId = obj[0].ToString(), SenderName = obj[1].ToString(), MsgCount = obj[2].ToString() });
+                                chats.Add(new ChatList() { ReceiverId = "0", ReceiverName = "0", SenderId = row[0].ToString(), SenderName = row[1].ToString(), MsgCount = row[2].ToString() });
                             }
-                            lstChatDetail.ItemsSource = Progress;
+                            lstChatDetail.ItemsSource = chats;
                             if (App.isNotification == true)
                             {
                                 App.isNotification = false;
@@ -237,21 +233,19 @@ namespace Photographer.Views
                 {
                     if (job["r_code"].ToString() == "100")
                     {
-                        System.Collections.Generic.List<SalesPurchaseList> Progress = new System.Collections.Generic.List<SalesPurchaseList>();
+                        System.Collections.Generic.List<SalesPurchaseList> sales = new System.Collections.Generic.List<SalesPurchaseList>();
 
                         JObject table = JObject.Parse(job["r_data"].ToString());
-                        var arr = table["result"][0];
-                        var MyOrders = arr.ToArray();
-                        int count = MyOrders.Count();
+                        var rows = table["result"][0].ToArray();
+                        int count = rows.Count();
                         if (count > 0)
                         {
                             for (int i = 0; i < count; i++)
                             {
-                                var ob11 = MyOrders[i];
-                                var obj = ob11.ToArray();
-                                Progress.Add(new SalesPurchaseList() { mid = int.Parse(obj[0].ToString()), Name = obj[1].ToString(), Count = obj[3].ToString() });
+                                var row = rows[i].ToArray();
+                                sales.Add(new SalesPurchaseList() { mid = int.Parse(row[0].ToString()), Name = row[1].ToString(), Count = row[3].ToString() });
                             }
-                            lstSalesDetail.ItemsSource = Progress;
+                            lstSalesDetail.ItemsSource = sales;
                         }
 
 
@@ -266,21 +260,19 @@ namespace Photographer.Views
                 {
                     if (job["r_code"].ToString() == "100")
                     {
-                        System.Collections.Generic.List<PurchaseList> Progress = new System.Collections.Generic.List<PurchaseList>();
+                        System.Collections.Generic.List<PurchaseList> purchases = new System.Collections.Generic.List<PurchaseList>();
 
                         JObject table = JObject.Parse(job["r_data"].ToString());
-                        var arr = table["result"][0];
-                        var MyOrders = arr.ToArray();
-                        int count = MyOrders.Count();
+                        var rows = table["result"][0].ToArray();
+                        int count = rows.Count();
                         if (count > 0)
                         {
                             for (int i = 0; i < count; i++)
                             {
-                                var ob11 = MyOrders[i];
-                                var obj = ob11.ToArray();
-                                Progress.Add(new PurchaseList() { mid = int.Parse(obj[0].ToString()), Name = obj[1].ToString(), Count = obj[3].ToString() });
+                                var row = rows[i].ToArray();
+                                purchases.Add(new PurchaseList() { mid = int.Parse(row[0].ToString()), Name = row[1].ToString(), Count = row[3].ToString() });
                             }
-                            lstPurchaseDetail.ItemsSource = Progress;
+                            lstPurchaseDetail.ItemsSource = purchases;
                         }
 
 

@@ -73,15 +73,13 @@ namespace Photographer.Views
             }
             try
             {
-                dynamic data = job;
-                var body = JsonConvert.SerializeObject(data);
+                var body = JsonConvert.SerializeObject(job);
 
                 var contents = new StringContent(body, Encoding.UTF8, "text/json");
                 HttpClient httpClient = new HttpClient();
                 httpClient.BaseAddress = new Uri(App.RestUrl);
 
-                var url = String.Format(App.RestUrl);
-                var postResult = await httpClient.PostAsync(url, contents);
+                var postResult = await httpClient.PostAsync(App.RestUrl, contents);
 
                 var str = postResult.Content.ReadAsStringAsync().Result;
                 OnDataReceived(CallingPageId, str);
@@ -107,32 +105,31 @@ namespace Photographer.Views
                     {
 
 
-                        progress = new List<SalesPurchaseList>();
+                        sales = new List<SalesPurchaseList>();
 
                         JObject joResponse = JObject.Parse(data["r_data"].ToString());
-                        var jObject = joResponse["result"][1];
-                        var jarry = jObject.ToArray();
+                        var rows = joResponse["result"][1].ToArray();
 
 
-                        if (jarry.Count() > 0)
+                        if (rows.Count() > 0)
                         {
 
-                            for (int i = 0; i < jarry.Count(); i++)
+                            for (int i = 0; i < rows.Count(); i++)
                             {
-                                var array = jarry[i].ToArray();
-                                progress.Add(new SalesPurchaseList()
+                                var row = rows[i].ToArray();
+                                sales.Add(new SalesPurchaseList()
                                 {
 
-                                    Id = int.Parse(array[0].ToString()),
-                                    Description = array[1].ToString(),
-                                    Date = array[2].ToString(),
-                                    Time = array[3].ToString(),
+                                    Id = int.Parse(row[0].ToString()),
+                                    Description = row[1].ToString(),
+                                    Date = row[2].ToString(),
+                                    Time = row[3].ToString(),
                                 });
 
 
                             }
-                            SDescription.ItemsSource = progress;
-                            App.GetSalesPurchaseList = progress;
+                            SDescription.ItemsSource = sales;
+                            App.GetSalesPurchaseList = sales;
                             satNoData.IsVisible = false;
                             SDescription.IsVisible = true;
 
@@ -154,32 +151,31 @@ namespace Photographer.Views
                     {
 
 
-                        Pprogress = new List<PurchaseList>();
+                        purchases = new List<PurchaseList>();
 
                         JObject joResponse = JObject.Parse(data["r_data"].ToString());
-                        var jObject = joResponse["result"][1];
-                        var jarry = jObject.ToArray();
+                        var rows = joResponse["result"][1].ToArray();
 
 
-                        if (jarry.Count() > 0)
+                        if (rows.Count() > 0)
                         {
 
-                            for (int i = 0; i < jarry.Count(); i++)
+                            for (int i = 0; i < rows.Count(); i++)
                             {
-                                var array = jarry[i].ToArray();
-                                Pprogress.Add(new PurchaseList()
+                                var row = rows[i].ToArray();
+                                purchases.Add(new PurchaseList()
                                 {
 
-                                    Id = int.Parse(array[0].ToString()),
-                                    Description = array[1].ToString(),
-                                    Date = array[2].ToString(),
-                                    Time = array[3].ToString(),
+                                    Id = int.Parse(row[0].ToString()),
+                                    Description = row[1].ToString(),
+                                    Date = row[2].ToString(),
+                                    Time = row[3].ToString(),
                                 });
 
 
                             }
-                            PDescription.ItemsSource = Pprogress;
-                            App.GetPurchaseList = Pprogress;
+                            PDescription.ItemsSource = purchases;
+                            App.GetPurchaseList = purchases;
                             stNoData.IsVisible = false;
                             PDescription.IsVisible = true;
 
@@ -346,27 +342,26 @@ namespace Photographer.Views
 
 
 
-        List<SalesPurchaseList> progress = new List<SalesPurchaseList>();
-        List<PurchaseList> Pprogress = new List<PurchaseList>();
+        List<SalesPurchaseList> sales = new List<SalesPurchaseList>();
+        List<PurchaseList> purchases = new List<PurchaseList>();
         public string stream = "";
 
         private void SSearchDesc_TextChanged(object sender, TextChangedEventArgs e)
         {
             try
             {
-                progress = new List<SalesPurchaseList>();
-                progress = App.GetSalesPurchaseList.ToList();
+                sales = App.GetSalesPurchaseList.ToList();
                 var keyword = SSearchDesc.Text;
                 SDescription.BeginRefresh();
 
                 if (string.IsNullOrWhiteSpace(keyword))
                 {
-                    SDescription.ItemsSource = progress;
+                    SDescription.ItemsSource = sales;
                 }
                 else
                 {
 
-                    SDescription.ItemsSource = progress.Where(i => i.Description.ToLower().Contains(keyword.ToLower()));
+                    SDescription.ItemsSource = sales.Where(i => i.Description.ToLower().Contains(keyword.ToLower()));
                 }
 
                 SDescription.EndRefresh();
@@ -380,20 +375,19 @@ namespace Photographer.Views
         {
             try
             {
-                Pprogress = new List<PurchaseList>();
-                Pprogress = App.GetPurchaseList.ToList();
+                purchases = App.GetPurchaseList.ToList();
                 var keyword = PSearchDesc.Text;
                 
                 PDescription.BeginRefresh();
 
                 if (string.IsNullOrWhiteSpace(keyword))
                 {
-                    PDescription.ItemsSource = Pprogress;
+                    PDescription.ItemsSource = purchases;
                 }
                 else
                 {
 
-                    PDescription.ItemsSource = Pprogress.Where(i => i.Description.ToLower().Contains(keyword.ToLower()));
+                    PDescription.ItemsSource = purchases.Where(i => i.Description.ToLower().Contains(keyword.ToLower()));
                 }
 
                 PDescription.EndRefresh();

@@ -18,7 +18,7 @@ namespace Photographer.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class SearchBarPage : ContentPage
 	{
-		List<StolenList> progress;
+		List<StolenList> stolenItems;
 		public string Val;
 		
 		public SearchBarPage ()
@@ -66,10 +66,8 @@ namespace Photographer.Views
 				HttpClient client = new HttpClient();
 				client.BaseAddress = new Uri(App.RestUrl);
 
-				string result = null;
-				string url = string.Format(App.RestUrl);
-				var response = await client.PostAsync(url, content);
-				result = response.Content.ReadAsStringAsync().Result;
+				var response = await client.PostAsync(App.RestUrl, content);
+				string result = response.Content.ReadAsStringAsync().Result;
 
 				OnDataReceived(result);
 			}
@@ -86,16 +84,16 @@ namespace Photographer.Views
 				var jsonObj = JObject.Parse(oj.ToString());
 				if (jsonObj["r_code"].ToString() == "100")
 				{
-					progress = new List<StolenList>();
-					var rrr = JObject.Parse(jsonObj["r_data"].ToString());
-					var mj = rrr["result"][0].ToArray();
-					for (int i = 0; i < mj.Count(); i++)
+					stolenItems = new List<StolenList>();
+					var data = JObject.Parse(jsonObj["r_data"].ToString());
+					var rows = data["result"][0].ToArray();
+					for (int i = 0; i < rows.Count(); i++)
 					{
-						var hg = mj[i].ToArray();
-						progress.Add(new StolenList { Id = int.Parse(hg[0].ToString()), mid = int.Parse(hg[1].ToString()), Name = hg[2].ToString(), Description = hg[3].ToString(), SrNo=hg[4].ToString() });
+						var row = rows[i].ToArray();
+						stolenItems.Add(new StolenList { Id = int.Parse(row[0].ToString()), mid = int.Parse(row[1].ToString()), Name = row[2].ToString(), Description = row[3].ToString(), SrNo=row[4].ToString() });
 					}
-					lstSellers.ItemsSource = progress;
-					App.GetStolenList = progress;
+					lstSellers.ItemsSource = stolenItems;
+					App.GetStolenList = stolenItems;
 					stNoData.IsVisible = false;
 					lstSellers.IsVisible = true;
 				}

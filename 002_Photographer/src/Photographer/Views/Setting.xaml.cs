@@ -25,8 +25,8 @@ namespace Photographer.Views
             try
             {
                 dynamic Parameters = new JObject();
-                Parameters["srvcID"] = "F200";      // <--------------------------- Change belong to service
-                Parameters["eventID"] = "GET_SETTINGS";   // <--------------------------- Change belong to service
+                Parameters["srvcID"] = "F200";
+                Parameters["eventID"] = "GET_SETTINGS";
                 Parameters["mid"] = App.Amid;
                 // Calling Post function to get data
                 CallService("Get_Settings", Parameters);
@@ -42,10 +42,10 @@ namespace Photographer.Views
             try
             {
                 dynamic Parameters = new JObject();
-                Parameters["srvcID"] = "F100";      // <--------------------------- Change belong to service
-                Parameters["eventID"] = "UPDATE_SETTINGS";   // <--------------------------- Change belong to service
+                Parameters["srvcID"] = "F100";
+                Parameters["eventID"] = "UPDATE_SETTINGS";
                 Parameters["mid"] = App.Amid;
-                Parameters["IsCalender"] = e.Value ? 1 : 0;    // <--------------------------- Change belong to service
+                Parameters["IsCalender"] = e.Value ? 1 : 0;
                 // Calling Post function to get data
                 CallService("Update_Settings", Parameters);
             }
@@ -64,11 +64,10 @@ namespace Photographer.Views
             try
             {
                 string jsonRequest = JsonConvert.SerializeObject(job);
-                var theContent = new StringContent(jsonRequest, Encoding.UTF8, "text/json");
+                var content = new StringContent(jsonRequest, Encoding.UTF8, "text/json");
                 HttpClient httpClient = new HttpClient();
                 httpClient.BaseAddress = new Uri(App.RestUrl);
-                string requestUrl = string.Format(App.RestUrl);
-                var response = await httpClient.PostAsync(requestUrl, theContent);
+                var response = await httpClient.PostAsync(App.RestUrl, content);
                 var result = response.Content.ReadAsStringAsync().Result;
                 OnDataReceived(CallingPageId, result);
             }

@@ -34,14 +34,11 @@ namespace Photographer.Views {
                 return;
             }
             try {
-                dynamic data = job;
-                var json = JsonConvert.SerializeObject(data);
+                var json = JsonConvert.SerializeObject(job);
                 StringContent content = new StringContent(json, Encoding.UTF8, "text/json");
                 HttpClient client = new HttpClient();
                 client.BaseAddress = new Uri(App.RestUrl);
-                string result;
-                string url = string.Format(App.RestUrl);
-                result = (await client.PostAsync(url, content)).Content.ReadAsStringAsync().Result;
+                string result = (await client.PostAsync(App.RestUrl, content)).Content.ReadAsStringAsync().Result;
                 OnDataReceived(result);
             }
             catch (Exception) {
