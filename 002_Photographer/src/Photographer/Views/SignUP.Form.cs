@@ -19,7 +19,7 @@ namespace Photographer.Views
         private void InitializeComponent()
         {
             this.LoadFromXaml(typeof(SignUP)); // Views/SignUP.xaml: the template of the category rows
-            var captionColor = Color.FromHex("#274668");
+            var captionColor = Settings.Constant.TextColor;
             var backgroundColor = Color.FromHex("#0071C1");
             var borderColor = Color.FromHex("#E1E1E1");
 
